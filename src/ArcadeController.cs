@@ -179,7 +179,7 @@ public class ArcadeController : MonoBehaviour {
 		// In multiplayer only the left player starts the match here; the right side does nothing
 		// in this method.
 		if (Game.Mode == GameModes.Multiplayer) {
-			if (Game.PlayerSide == PlayerChoice.Left) {
+			if (Game.PlayerSide == PlayerSides.P1) {
 				BluetoothPlayer.Manager.player.OnGO ();
 				Game.Manager.LoadLevel (Game.BattleArena.levelIndex);
 			}

@@ -473,7 +473,7 @@ public class BattleController : MonoBehaviour
             avatar.transform.parent = CharacterParent;
             avatar.transform.localScale = new Vector3 (1f, 1f, 1f);
         }
-        if (Game.PlayerSide == PlayerSide.BlueTooth1)
+        if (Game.PlayerSide == PlayerSides.P1)
         {
             firstBlood = true;
         }
@@ -927,7 +927,7 @@ public class BattleController : MonoBehaviour
 
                     if(Game.Manager.P2.ReviveHealth > 0 )
                     {
-                        P1Animator.PlayGroup(AnimGroup.Dazed);
+                        P2Animator.PlayGroup(AnimGroup.Dazed);
                         BattleState = BattleStates.Revive;
                     }
                     else

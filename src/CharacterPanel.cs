@@ -141,7 +141,7 @@ public class CharacterPanel : MonoBehaviour {
 				Network.Disconnect();
 			Game.isConnected = false;
 			Game.Manager.Disconnect();
-		} else if (Game.Mode == GameModes.Local) {
+		} else if (Game.Mode == GameModes.Local || Game.Mode == GameModes.Arcade) {
 			Game.Manager.LoadLevel(4);
 		} else if (Game.Mode == GameModes.Survival) {
 			Game.Manager.LoadLevel(11);

@@ -1,5 +1,4 @@
 using UnityEngine;
-using KyUtils;
 
 /// <summary>
 /// Shop panel for story unlock packs. Item indices 8, 9, 10, 12 and 13 each map to fixed campaign
@@ -119,6 +118,9 @@ public class MissionBuyController : MonoBehaviour {
 				Campaign.Manager.Missions [13].Unlocked = true;
 				Campaign.Manager.Missions [14].Unlocked = true;
 				Campaign.Manager.Missions [15].Unlocked = true;
+				break;
+			case 12:
+				//y
 				break;
 			case 13: // all
 				foreach(CampaignEntry e in Campaign.Manager.Missions) e.Unlocked = true;

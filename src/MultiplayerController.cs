@@ -115,7 +115,7 @@ public class MultiplayerController : MonoBehaviour {
 		{
 			// Only the left side picks the stage. The other side gets no label and a loading image
 			// while it waits.
-			if (Game.PlayerSide == PlayerSide.Left)
+			if (Game.PlayerSide == PlayerSides.P1)
 			{
 				if (StageGoText.text != GoText) { StageGoText.text = GoText; }
 				
@@ -249,7 +249,7 @@ public class MultiplayerController : MonoBehaviour {
 			loadingImage.SetActive(true);
 		}
 		
-		if (Game.PlayerSide == PlayerSide.Left)
+		if (Game.PlayerSide == PlayerSides.P1)
 		{
 			if (StageGoText) {
 				StageGoText.text = GoText;

@@ -1,0 +1,52 @@
+using UnityEngine;
+
+/// <summary>
+/// Scenes are not written: when the game loads a level, the host puts into it the few scene objects
+/// the scripts look up there, as blank placeholders (markers, panels), and the controllers the
+/// scene would hold. Everything else comes from the game's own code and Resources.
+/// </summary>
+public static partial class Scenes
+{
+	public static void Attach()
+	{
+		Host.LevelLoaded -= Populate;
+		Host.LevelLoaded += Populate;
+	}
+
+	public static void Populate(int level)
+	{
+		if (level == 2 || level == 3 || (level >= 12 && level <= 18)) Battle(level);
+	}
+
+	/// <summary>A blank object, optionally tagged, under a parent.</summary>
+	public static GameObject Blank(string name, GameObject parent = null, string tag = null, bool active = true)
+	{
+		GameObject go = new GameObject(name);
+		if (tag != null) go.tag = tag;
+		if (parent != null) go.transform.parent = parent.transform;
+		go.SetActive(active);
+		return go;
+	}
+
+	public static T Add<T>(string name, GameObject parent = null) where T : Component
+	{
+		return Blank(name, parent).AddComponent<T>();
+	}
+
+	/// <summary>An arena: the start markers, the main camera, a BluetoothPlayer (single player touches it too) and the battle HUD.</summary>
+	public static void Battle(int level)
+	{
+		Blank("P1Start", null, "P1Start").transform.position = new Vector3(-2f, 0f, 0f);
+		Blank("P2Start", null, "P2Start").transform.position = new Vector3(2f, 0f, 0f);
+		Blank("Main Camera", null, "MainCamera").AddComponent<Camera>();
+		// The BluetoothPlayer's Awake uses its panels, so they are set before it wakes.
+		GameObject player = Blank("Bluetooth Player", null, null, false);
+		BluetoothPlayer bt = player.AddComponent<BluetoothPlayer>();
+		bt.SelectionModeUI = Blank("Selection Mode", null, null, false);
+		bt.mLoadingPanel = Blank("Loading Panel", null, null, false);
+		bt.createLabel = Add<UILabel>("Create Label");
+		player.SetActive(true);
+		GameObject hud = (GameObject)Object.Instantiate(Resources.Load("Controllers/Battle Controller"));
+		hud.name = "Battle Controller";
+	}
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Fighter archetype: Power beats Speed, Speed beats Defense, Defense beats Power.
+/// </summary>
+public enum CharacterType
+{
+	Power,
+	Defense,
+	Speed
+}

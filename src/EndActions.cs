@@ -1,0 +1,10 @@
+/// <summary>
+/// Kind of a dialogue end action (DialogueAction).
+/// </summary>
+public enum EndActions
+{
+	MapState,
+	DialogueState,
+	Level,
+	TutorialState
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Direction of the screen fade.
+/// </summary>
+public enum FadeDirection
+{
+	FadeIn,
+	FadeOut
+}

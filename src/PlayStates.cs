@@ -1,0 +1,7 @@
+/// <summary>
+/// Sub-state of play, kept across scene loads.
+/// </summary>
+public enum PlayStates
+{
+	WorldMap
+}

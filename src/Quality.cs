@@ -1,0 +1,9 @@
+/// <summary>
+/// Graphics quality level.
+/// </summary>
+public enum Quality
+{
+	Low,
+	Medium,
+	Highest
+}

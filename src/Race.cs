@@ -1,0 +1,8 @@
+/// <summary>
+/// Fighter race. Beating a locked Alien unlocks it.
+/// </summary>
+public enum Race
+{
+	Mech,
+	Alien
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Coarse application state.
+/// </summary>
+public enum States
+{
+	Title,
+	Loading
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Character stat an ItemEffect changes.
+/// </summary>
+public enum Stats
+{
+	Health,
+	Attack,
+	Defense,
+	Throw
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Title screen sub-state.
+/// </summary>
+public enum TitleStates
+{
+	Title,
+	MainMenu
+}
