@@ -48,6 +48,7 @@ public static class Fight
 		string banner = "";
 		float h1 = -1, h2 = -1;
 		int turn = 0;
+		string exp = "";
 		BattleStates last = BattleStates.Start;
 		float deadline = Time.time + 1200f;
 		while (!bc.characterPanel.activeSelf && Time.time < deadline) {
@@ -68,6 +69,10 @@ public static class Fight
 			}
 			if (bc.BattleState == BattleStates.Select && last != BattleStates.Select && !Console.IsInputRedirected)
 				Console.Write("Moves (P1 special " + game.P1Special + "/3)> ");
+			if (bc.BattleState == BattleStates.Bonus && last != BattleStates.Bonus)
+				Console.WriteLine("  bonus: " + Game.BonusState);
+			if (bc.BattleState == BattleStates.End && last != BattleStates.End)
+				exp = F(Game.AttackExpGain) + "/" + F(Game.DefenseExpGain) + "/" + F(Game.BreakExpGain);
 			last = bc.BattleState;
 			if (bc.BattleState == BattleStates.Select && BattleController.ActionIndex < 3
 				&& BattleController.P2Action[BattleController.ActionIndex] != ActionTypes.None) {
@@ -79,10 +84,15 @@ public static class Fight
 			}
 		}
 
+		if (!bc.characterPanel.activeSelf) {
+			Console.WriteLine("The battle did not end (state " + bc.BattleState + ")");
+			return 1;
+		}
 		Console.WriteLine("Result: " + (BattleController.HasWon ? "won" : "lost") + " after " + turn + " rounds");
 		Host.RunSeconds(1f);
-		Console.WriteLine("Coins gained " + F(Game.CoinsGained) + (BattleController.HasWon ? "" : " (half paid on a loss)")
-			+ "; experience A/D/B " + F(game.P1.AttackExp) + "/" + F(game.P1.DefenseExp) + "/" + F(game.P1.ThrowExp)
+		Console.WriteLine("Coins gained " + F(Game.CoinsGained) + (BattleController.HasWon ? "" : " (" + Mathf.RoundToInt(Game.CoinsGained * .5f) + " paid on a loss)")
+			+ "; experience gained A/D/B " + exp
+			+ "; P1 experience " + F(game.P1.AttackExp) + "/" + F(game.P1.DefenseExp) + "/" + F(game.P1.ThrowExp)
 			+ ", stats " + game.P1.Attack + "/" + game.P1.Defense + "/" + game.P1.Throw + ", level " + game.P1.Level
 			+ (bc.levelGained ? " (level up!)" : ""));
 		Host.Tap(GameObject.Find("Continue"));
@@ -94,7 +104,7 @@ public static class Fight
 			+ ", " + saved.Name + " arcade level " + saved.ArcadeLevel + (saved.Unlocked ? " (unlocked)" : "")
 			+ ", arena " + Game.BattleArena.Name + (Game.BattleArena.Unlocked ? " unlocked" : " locked")
 			+ ", level loaded " + Application.loadedLevel);
-		Host.Quit();
+		// Program quits (Host.Quit) when this returns: the app quits once.
 		return 0;
 	}
 
@@ -127,8 +137,8 @@ public static class Fight
 		}
 		Handlers[word](bc);
 		if (word == "pause" || word == "resume") {
-			Console.WriteLine("  (" + word + ")");
 			Host.RunSeconds(0.5f);
+			Console.WriteLine("  (" + word + ": pause menu " + (bc.pauseMenu.activeSelf ? "shown" : "hidden") + ")");
 		} else {
 			// The buttons send at most one message per 0.25 s.
 			Host.RunSeconds(0.25f);
@@ -142,9 +152,9 @@ public static class Fight
 
 	static string Step(BattleController bc)
 	{
-		if (bc.BattleState == BattleStates.Bonus) return "bonus " + Game.BonusState;
+		if (bc.BattleState == BattleStates.Bonus) return "bonus";
 		int i = Mathf.Clamp(BattleController.ActionStateIndex, 0, 2);
-		return (bc.BattleState == BattleStates.Counter ? "counter " + Game.CounterState[i] : "slot " + (i + 1) + " " + Game.ActionState[i]);
+		return "slot " + (i + 1) + " " + (bc.BattleState == BattleStates.Counter ? "counter " + Game.CounterState[i] : "" + Game.ActionState[i]);
 	}
 
 	/// <summary>A side's health change after a step, with the label the battle showed for it.</summary>

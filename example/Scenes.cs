@@ -16,6 +16,7 @@ public static partial class Scenes
 	public static void Populate(int level)
 	{
 		if (level == 2 || level == 3 || (level >= 12 && level <= 18)) Battle(level);
+		if (level == 5) Multiplayer();
 	}
 
 	/// <summary>A blank object, optionally tagged, under a parent.</summary>

@@ -18,7 +18,7 @@ public class AlienBuyController : MonoBehaviour {
 	// The panel is hidden when the shop starts, so its ghost locks have not woken yet; the locks
 	// are run again each time the panel is faded in.
 	void OnFadeTo(){
-		//x
+		InitializeStore();
 	}
 	
 	void RefreshLocks(Transform t){

@@ -120,7 +120,7 @@ public class MissionBuyController : MonoBehaviour {
 				Campaign.Manager.Missions [15].Unlocked = true;
 				break;
 			case 12:
-				//y
+				for(int i = 7; i <= 15; i++) Campaign.Manager.Missions [i].Unlocked = true;
 				break;
 			case 13: // all
 				foreach(CampaignEntry e in Campaign.Manager.Missions) e.Unlocked = true;

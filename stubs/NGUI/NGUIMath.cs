@@ -13,13 +13,14 @@ public static class NGUIMath
 	}
 
 	/// <summary>
-	/// Slows velocity down by strength over deltaTime and returns the distance it covered meanwhile.
+	/// Slows velocity (a distance per 1/60 s frame, as the callers' momentum is) down by strength over
+	/// deltaTime and returns the distance it covered meanwhile.
 	/// </summary>
 	public static Vector2 SpringDampen (ref Vector2 velocity, float strength, float deltaTime)
 	{
-		if (strength <= 0f) return velocity * deltaTime;
+		if (strength <= 0f) return velocity * (deltaTime * 60f);
 		float decay = (float)System.Math.Exp(-strength * deltaTime);
-		Vector2 offset = velocity * ((1f - decay) / strength);
+		Vector2 offset = velocity * (60f * (1f - decay) / strength);
 		velocity = velocity * decay;
 		return offset;
 	}

@@ -77,6 +77,9 @@ namespace UnityEngine
 		public static void Quit()
 		{
 			Engine.MessageAll("OnApplicationQuit", null, false);
+			// Then the player unloads the scene (OnDisable, OnDestroy) and writes the prefs last.
+			foreach (GameObject go in Engine.scene.ToArray())
+				if (Object.Alive(go) && go.transform.parentRef == null) Engine.DestroyNow(go);
 			PlayerPrefs.Save();
 		}
 

@@ -142,7 +142,6 @@ namespace UnityEngine
 			string path = go.assetPath;
 			// Server ids are odd and client ids even, so the two peers never hand out the same id.
 			int id = (++nextId) * 2 - (isServer ? 1 : 0);
-			GameObject copy = Spawn(go, position, rotation, id, true, isServer ? 0 : peerIndex);
 			string msg = "I|" + id + "|" + Uri.EscapeDataString(path ?? "") + "|" + F(position.x) + "|" + F(position.y) + "|" + F(position.z)
 				+ "|" + F(rotation.x) + "|" + F(rotation.y) + "|" + F(rotation.z) + "|" + F(rotation.w);
 			if(path == null)
@@ -154,7 +153,8 @@ namespace UnityEngine
 					buffered.Add(new KeyValuePair<int, string>(id, msg));
 				Send(msg);
 			}
-			return copy;
+			// Sent first, as Unity does, so RPCs from the copy's Awake reach an object the peer has made.
+			return Spawn(go, position, rotation, id, true, isServer ? 0 : peerIndex);
 		}
 
 		public static void RemoveRPCs(NetworkPlayer player)

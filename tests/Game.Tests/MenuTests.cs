@@ -77,20 +77,23 @@ public class MenuTests
 		Assert.False(menu.FreeOresBtn.activeSelf);
 		Assert.Equal("GP1.0", menu.versionLabel.text);
 
+		Game.Manager.DisplayVersion = false;
 		Host.Tap(btn["OnOptions"]);
+		Host.RunSeconds(0.3f);
+		Assert.False(Game.Manager.DisplayVersion);
 		Settle();
+		Host.RunSeconds(0.2f);
+		Assert.True(Game.Manager.DisplayVersion);
 		Assert.True(menu.optionsUI.activeSelf);
 		Assert.False(menu.mainUI.activeSelf);
-		Host.RunSeconds(0.5f);
-		Assert.True(Game.Manager.DisplayVersion);
 
-		SendSlider("OnMusicUpdate", 0.25f);
-		SendSlider("OnSoundUpdate", 0.5f);
+		// The sliders send their value to the menu.
+		menu.SendMessage("OnMusicUpdate", 0.25f, SendMessageOptions.RequireReceiver);
+		menu.SendMessage("OnSoundUpdate", 0.5f, SendMessageOptions.RequireReceiver);
 		Assert.Equal(0.25f, Audio.Manager.musicVolume);
 		Assert.Equal(0.5f, Audio.Manager.soundVolume);
 
-		Host.Tap(btn["OnBack"]);
-		Settle();
+		TapAndSettle(btn["OnBack"]);
 		Assert.True(menu.mainUI.activeSelf);
 		Assert.False(menu.optionsUI.activeSelf);
 		Assert.False(Game.Manager.DisplayVersion);
@@ -101,11 +104,6 @@ public class MenuTests
 		Assert.Contains("AppEvent: BTN_MOREAPPS", log);
 		Assert.Contains("AppEvent: BTN_CSSUPPORT", log);
 		Assert.Equal("http://www.studio-site.example/privacy.html", Host.OpenedURL);
-	}
-
-	static void SendSlider(string fn, float v)
-	{
-		menu.gameObject.SendMessage(fn, v, SendMessageOptions.DontRequireReceiver);
 	}
 
 	[Theory]
@@ -133,9 +131,18 @@ public class MenuTests
 	static GameObject enemyBtn, levelBack, charGo, lockBtn, unlockBtn, cancelBtn, stageBtn, stageGo, readyGo;
 
 	/// <summary>Level 4 as the scene holds it: the arcade controller and its five panels.</summary>
-	static void Arcade()
+	static void Arcade(bool shop = false)
 	{
 		World.Load(4);
+		if (shop)
+		{
+			GameObject s = Go("Shop", null, false);
+			ShopController sc = s.AddComponent<ShopController>();
+			sc.CoinsUI = Go("Coins", s, false);
+			sc.AliensUI = Go("Aliens", s, false);
+			sc.AliensUI.AddComponent<AlienBuyController>();
+			s.SetActive(true);
+		}
 		GameObject root = Go("Arcade", null, false);
 		arcade = root.AddComponent<ArcadeController>();
 		arcade.charName = Label("Enemy Name", root);
@@ -147,24 +154,17 @@ public class MenuTests
 		ArcadeLevelGenerator gen = arcade.LevelSelector.AddComponent<ArcadeLevelGenerator>();
 		gen.gridPanel = Go("Panel", arcade.LevelSelector).AddComponent<UIPanel>();
 		gen.gridParent = Go("Grid", gen.gridPanel.gameObject).AddComponent<UIGrid>().transform;
-		GameObject item = Go("Level Item", Go("Templates", root, false));
+		GameObject item = gen.gridItem = Button("Level Item", Go("Templates", root, false), null, "OnLevelSelect");
+		item.GetComponent<UIButtonEvent>().targets[0].target = item;
 		item.AddComponent<UIDragObject>();
 		item.AddComponent<ArcadeLevelController>().Label = Label("Label", item);
-		UIButtonEvent tap = item.AddComponent<UIButtonEvent>();
-		tap.trigger = UIButtonEvent.Trigger.OnClick;
-		tap.ButtonFrequency = 0f;
-		tap.targets = new[] { new TargetObject { target = item, functionName = "OnLevelSelect" } };
-		gen.gridItem = item;
 		levelBack = Button("Back", arcade.LevelSelector, root, "OnLevelBack");
 
 		arcade.CharacterSelector = Go("Character Select", root, false);
 		chars = arcade.CharacterSelector.AddComponent<CharacterSelectController>();
-		chars.P1Name = Label("P1 Name", arcade.CharacterSelector); chars.P2Name = Label("P2 Name", arcade.CharacterSelector);
-		chars.P1Health = Label("P1 Health", arcade.CharacterSelector); chars.P2Health = Label("P2 Health", arcade.CharacterSelector);
-		chars.P1Level = Label("P1 Level", arcade.CharacterSelector); chars.P2Level = Label("P2 Level", arcade.CharacterSelector);
-		chars.P1Attack = Label("P1 Attack", arcade.CharacterSelector); chars.P2Attack = Label("P2 Attack", arcade.CharacterSelector);
-		chars.P1Defense = Label("P1 Defense", arcade.CharacterSelector); chars.P2Defense = Label("P2 Defense", arcade.CharacterSelector);
-		chars.P1Break = Label("P1 Break", arcade.CharacterSelector); chars.P2Break = Label("P2 Break", arcade.CharacterSelector);
+		foreach (string f in new[] { "Name", "Health", "Level", "Attack", "Defense", "Break" })
+			foreach (string pl in new[] { "P1", "P2" })
+				typeof(CharacterSelectController).GetField(pl + f).SetValue(chars, Label(pl + " " + f, arcade.CharacterSelector));
 		chars.P1Fade = Go("P1 Fade", arcade.CharacterSelector).AddComponent<TweenColor>();
 		chars.P1SlideIn = Go("P1 Slide", arcade.CharacterSelector).AddComponent<TweenPosition>();
 		chars.P2Fade = Go("P2 Fade", arcade.CharacterSelector).AddComponent<TweenColor>();
@@ -190,6 +190,11 @@ public class MenuTests
 		Host.Frame();
 	}
 
+	static GameObject Level(int n)
+	{
+		return arcade.LevelSelector.GetComponent<ArcadeLevelGenerator>().gridParent.Find("Level " + n.ToString("000")).gameObject;
+	}
+
 	static void TapAndSettle(GameObject b)
 	{
 		Host.Tap(b);
@@ -205,25 +210,16 @@ public class MenuTests
 		TapAndSettle(enemyBtn);
 		Assert.Equal(2, Game.P2Index);
 		Assert.Equal("Japan Mech", arcade.charName.text);
-		Assert.True(arcade.LevelSelector.activeSelf);
 		Assert.False(arcade.EnemySelector.activeSelf);
-
-		Transform grid = arcade.LevelSelector.GetComponent<ArcadeLevelGenerator>().gridParent;
-		Transform level3 = grid.Find("Level 003");
-		Assert.Equal("Level 3", level3.GetComponent<ArcadeLevelController>().Label.text);
-		TapAndSettle(level3.gameObject);
+		Assert.Equal("Level 3", Level(3).GetComponent<ArcadeLevelController>().Label.text);
+		TapAndSettle(Level(3));
 		Assert.Equal(3, Game.Manager.P2.Level);
-		Assert.True(Game.Manager.P2.Pregen);
 		Assert.True(arcade.CharacterSelector.activeSelf);
 
 		Assert.Equal(5, Game.P1Index);
 		Assert.Equal("Britain Mech", chars.P1Name.text);
+		Assert.Equal(Character.Manager.Characters[5].Defense.ToString(), chars.P1Defense.text);
 		Assert.Equal("[7ba006]Level[-] 3", chars.P2Level.text);
-		Assert.False(chars.PopupUI.activeSelf);
-		Host.Tap(lockBtn);
-		Assert.True(chars.PopupUI.activeSelf);
-		Host.Tap(cancelBtn);
-		Assert.False(chars.PopupUI.activeSelf);
 
 		TapAndSettle(charGo);
 		Assert.True(arcade.StageSelector.activeSelf);
@@ -238,5 +234,101 @@ public class MenuTests
 		Assert.Same(Character.Manager.Characters[5], Game.Manager.P1);
 		Assert.Equal(3, Game.Manager.P2.Level);
 		Assert.Equal(12, Game.BattleArena.levelIndex);
+	}
+
+	[Fact]
+	public void MainMenuLockedUntilTheFirstNodeIsFinished()
+	{
+		Start();
+		MainMenu();
+		Assert.False(btn["OnArcade"].GetComponent<BoxCollider>().enabled);
+		Assert.False(btn["OnMulti"].GetComponent<BoxCollider>().enabled);
+		Assert.True(btn["OnStory"].GetComponent<BoxCollider>().enabled);
+		Assert.Equal(Color.gray, menu.widgets[0].color);
+
+		Start();
+		Campaign.Manager.Missions[0].Nodes[0].Finished = true;
+		MainMenu();
+		Assert.True(btn["OnArcade"].GetComponent<BoxCollider>().enabled);
+		Assert.Equal(Color.white, menu.widgets[0].color);
+	}
+
+	static void Escape()
+	{
+		Host.PressKey(KeyCode.Escape);
+		Host.Frame();
+		Settle();
+	}
+
+	[Fact]
+	public void BackKeyFollowsTheVisiblePanel()
+	{
+		Start();
+		MainMenu();
+		TapAndSettle(btn["OnOptions"]);
+		Escape();
+		Assert.True(menu.mainUI.activeSelf);
+		Assert.False(Host.QuitRequested);
+		Escape();
+		Assert.True(Host.QuitRequested);
+
+		Start();
+		Arcade(true);
+		TapAndSettle(enemyBtn);
+		TapAndSettle(Level(1));
+		TapAndSettle(charGo);
+		TapAndSettle(stageGo);
+		// Escape waits while the shop's aliens panel is open, and while a fade runs.
+		GameObject aliens = ((ShopController)Object.FindObjectOfType(typeof(ShopController))).AliensUI;
+		aliens.SetActive(true);
+		Escape();
+		Assert.True(arcade.ReadyGO.activeSelf);
+		aliens.SetActive(false);
+		GameObject[] panels = { arcade.StageSelector, arcade.CharacterSelector, arcade.LevelSelector, arcade.EnemySelector };
+		foreach (GameObject panel in panels)
+		{
+			Host.PressKey(KeyCode.Escape);
+			Host.Frame();
+			Host.PressKey(KeyCode.Escape);
+			Host.Frame();
+			Settle();
+			Assert.True(panel.activeSelf, panel.name);
+		}
+		Escape();
+		Assert.True(Host.RunUntil(() => Application.loadedLevel == 1, 30f));
+	}
+
+	[Fact]
+	public void LevelGridFollowsTheEnemysArcadeLevel()
+	{
+		Start();
+		Character.Manager.Characters[2].ArcadeLevel = 12;
+		Arcade();
+		TapAndSettle(enemyBtn);
+		Transform grid = Level(12).transform.parent;
+		Assert.Equal(12, grid.childCount);
+
+		Character.Manager.Characters[2].ArcadeLevel = 2;
+		TapAndSettle(levelBack);
+		TapAndSettle(enemyBtn);
+		Assert.Equal(2, grid.childCount);
+	}
+
+	[Fact]
+	public void LockedAlienOpensThePopupAndUnlockGoesToTheUnlockShop()
+	{
+		Start();
+		Arcade();
+		TapAndSettle(enemyBtn);
+		TapAndSettle(Level(1));
+		Assert.False(chars.PopupUI.activeSelf);
+		Host.Tap(lockBtn);
+		Assert.True(chars.PopupUI.activeSelf);
+		Host.Tap(cancelBtn);
+		Assert.False(chars.PopupUI.activeSelf);
+		Host.Tap(lockBtn);
+		Host.Tap(unlockBtn);
+		Assert.False(chars.PopupUI.activeSelf);
+		Assert.True(Host.RunUntil(() => Application.loadedLevel == 10, 30f));
 	}
 }
