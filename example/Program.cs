@@ -32,6 +32,7 @@ public static class Program
 		Host.Reset();
 		Host.Log = s => Console.WriteLine("log: " + s);
 		Scenes.Attach();
+		Scenes.Menus = true;
 
 		Game game = Game.Manager;
 		fade = game.FadeUI.GetComponent<UISprite>();

@@ -17,6 +17,8 @@ public static partial class Scenes
 	{
 		if (level == 2 || level == 3 || (level >= 12 && level <= 18)) Battle(level);
 		if (level == 5) Multiplayer();
+		if (Menus && level == 1) MainMenu();
+		if (Menus && level == 4) Arcade();
 	}
 
 	/// <summary>A blank object, optionally tagged, under a parent.</summary>

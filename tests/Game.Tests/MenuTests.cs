@@ -5,38 +5,27 @@ using Xunit;
 public class MenuTests
 {
 	static List<string> log;
+	static MainMenuController menu;
+	static ArcadeController arcade;
 
-	static void Start()
+	/// <summary>Boots with the menus in their levels (Scenes.Menus), the first story node finished or not, and taps the title away.</summary>
+	static void Start(bool unlocked = false)
 	{
 		World.Fresh();
+		Scenes.Menus = true;
+		Campaign.Manager.Missions[0].Nodes[0].Finished = unlocked;
 		log = new List<string>();
 		World.Boot();
 		Host.Log = s => log.Add(s);
+		menu = (MainMenuController)Object.FindObjectOfType(typeof(MainMenuController));
+		Tap("Start");
 	}
 
-	static GameObject Go(string name, GameObject parent = null, bool active = true)
+	static GameObject Find(string name)
 	{
-		return Scenes.Blank(name, parent, null, active);
-	}
-
-	/// <summary>A label as the scene holds it: with its font.</summary>
-	static UILabel Label(string name, GameObject parent = null)
-	{
-		UILabel l = Go(name, parent).AddComponent<UILabel>();
-		l.font = ((GameObject)Resources.Load("Fonts/Default")).GetComponent<UIFont>();
-		return l;
-	}
-
-	/// <summary>A button whose UIButtonEvent sends fn(param) to target on a click.</summary>
-	static GameObject Button(string name, GameObject parent, GameObject target, string fn, int param = 0)
-	{
-		GameObject b = Go(name, parent);
-		b.AddComponent<BoxCollider>();
-		UIButtonEvent e = b.AddComponent<UIButtonEvent>();
-		e.trigger = UIButtonEvent.Trigger.OnClick;
-		e.ButtonFrequency = 0f;
-		e.targets = new[] { new TargetObject { target = target, functionName = fn, param = param } };
-		return b;
+		GameObject go = GameObject.Find(name);
+		Assert.True(go != null, name + " is not shown");
+		return go;
 	}
 
 	static void Settle()
@@ -44,41 +33,37 @@ public class MenuTests
 		Host.RunUntil(() => !Game.Manager.isFading && !Game.Manager.isLoading, 30f);
 	}
 
-	static MainMenuController menu;
-	static Dictionary<string, GameObject> btn;
-
-	static void MainMenu()
+	static void Tap(string name)
 	{
-		GameObject root = Go("Main Menu", null, false);
-		menu = root.AddComponent<MainMenuController>();
-		menu.mainUI = Go("Main", root);
-		menu.optionsUI = Go("Options", root);
-		menu.versionLabel = Label("Version", menu.optionsUI);
-		menu.versionText = "1.0";
-		menu.col = Go("Blocker", root).AddComponent<BoxCollider>();
-		menu.col.enabled = false;
-		menu.FreeOresBtn = Button("Free Ores", menu.mainUI, root, "FreeOres");
-		btn = new Dictionary<string, GameObject>();
-		foreach (string fn in new[] { "OnArcade", "OnSurvival", "OnMulti", "OnShop", "OnStory", "OnHome", "OnOptions", "MoreGames", "Support", "Privacy" })
-			btn[fn] = Button(fn, menu.mainUI, root, fn);
-		btn["OnBack"] = Button("OnBack", menu.optionsUI, root, "OnBack");
-		menu.buttons = new[] { btn["OnArcade"].GetComponent<BoxCollider>(), btn["OnMulti"].GetComponent<BoxCollider>() };
-		menu.widgets = new UIWidget[] { Go("Arcade Icon", btn["OnArcade"]).AddComponent<UISprite>() };
-		root.SetActive(true);
+		Host.Tap(Find(name));
+		Settle();
+	}
+
+	static void Escape()
+	{
+		Host.PressKey(KeyCode.Escape);
 		Host.Frame();
+		Settle();
+	}
+
+	/// <summary>The main menu's Arcade button, then level 4's screens.</summary>
+	static void EnterArcade()
+	{
+		Host.Tap(Find("Arcade"));
+		Assert.True(Host.RunUntil(() => Application.loadedLevel == 4 && !Game.Manager.isLoading && !Game.Manager.isFading, 30f));
+		arcade = (ArcadeController)Object.FindObjectOfType(typeof(ArcadeController));
 	}
 
 	[Fact]
 	public void MainMenuOptionsAndBack()
 	{
 		Start();
-		MainMenu();
 		Assert.False(menu.optionsUI.activeSelf);
 		Assert.False(menu.FreeOresBtn.activeSelf);
 		Assert.Equal("GP1.0", menu.versionLabel.text);
 
 		Game.Manager.DisplayVersion = false;
-		Host.Tap(btn["OnOptions"]);
+		Host.Tap(Find("Options"));
 		Host.RunSeconds(0.3f);
 		Assert.False(Game.Manager.DisplayVersion);
 		Settle();
@@ -93,112 +78,34 @@ public class MenuTests
 		Assert.Equal(0.25f, Audio.Manager.musicVolume);
 		Assert.Equal(0.5f, Audio.Manager.soundVolume);
 
-		TapAndSettle(btn["OnBack"]);
+		Tap("Back");
 		Assert.True(menu.mainUI.activeSelf);
 		Assert.False(menu.optionsUI.activeSelf);
 		Assert.False(Game.Manager.DisplayVersion);
 
-		Host.Tap(btn["MoreGames"]);
-		Host.Tap(btn["Support"]);
-		Host.Tap(btn["Privacy"]);
+		Tap("More Games");
+		Tap("Support");
+		Tap("Privacy");
 		Assert.Contains("AppEvent: BTN_MOREAPPS", log);
 		Assert.Contains("AppEvent: BTN_CSSUPPORT", log);
 		Assert.Equal("http://www.studio-site.example/privacy.html", Host.OpenedURL);
 	}
 
 	[Theory]
-	[InlineData("OnArcade", 4, GameModes.Arcade, "BTN_ARCADE")]
-	[InlineData("OnSurvival", 11, GameModes.Survival, "BTN_SURVIVAL")]
-	[InlineData("OnMulti", 5, GameModes.Multiplayer, "BTN_MULTIPLAYER")]
-	[InlineData("OnShop", 7, null, "BTN_UPGRADES")]
-	[InlineData("OnStory", 6, GameModes.Story, "BTN_STORY")]
-	[InlineData("OnHome", 9, null, "BTN_MECHANIC")]
-	public void MainMenuModeButtonLoadsItsLevel(string fn, int level, GameModes? mode, string appEvent)
+	[InlineData("Arcade", 4, GameModes.Arcade, "BTN_ARCADE")]
+	[InlineData("Survival", 11, GameModes.Survival, "BTN_SURVIVAL")]
+	[InlineData("Multiplayer", 5, GameModes.Multiplayer, "BTN_MULTIPLAYER")]
+	[InlineData("Shop", 7, null, "BTN_UPGRADES")]
+	[InlineData("Story", 6, GameModes.Story, "BTN_STORY")]
+	[InlineData("Home", 9, null, "BTN_MECHANIC")]
+	public void MainMenuModeButtonLoadsItsLevel(string button, int level, GameModes? mode, string appEvent)
 	{
-		Start();
-		Campaign.Manager.Missions[0].Nodes[0].Finished = true;
+		Start(true);
 		Game.Mode = GameModes.Local;
-		MainMenu();
-		Host.Tap(btn[fn]);
+		Host.Tap(Find(button));
 		Assert.True(Host.RunUntil(() => Application.loadedLevel == level && !Game.Manager.isLoading && !Game.Manager.isFading, 30f));
 		Assert.Equal(mode ?? GameModes.Local, Game.Mode);
 		Assert.Contains("AppEvent: " + appEvent, log);
-	}
-
-	static ArcadeController arcade;
-	static CharacterSelectController chars;
-	static StageSelect stages;
-	static GameObject enemyBtn, levelBack, charGo, lockBtn, unlockBtn, cancelBtn, stageBtn, stageGo, readyGo;
-
-	/// <summary>Level 4 as the scene holds it: the arcade controller and its five panels.</summary>
-	static void Arcade(bool shop = false)
-	{
-		World.Load(4);
-		if (shop)
-		{
-			GameObject s = Go("Shop", null, false);
-			ShopController sc = s.AddComponent<ShopController>();
-			sc.CoinsUI = Go("Coins", s, false);
-			sc.AliensUI = Go("Aliens", s, false);
-			sc.AliensUI.AddComponent<AlienBuyController>();
-			s.SetActive(true);
-		}
-		GameObject root = Go("Arcade", null, false);
-		arcade = root.AddComponent<ArcadeController>();
-		arcade.charName = Label("Enemy Name", root);
-		arcade.charPortrait = Go("Enemy Portrait", root);
-		arcade.EnemySelector = Go("Enemy Select", root);
-		enemyBtn = Button("Enemy 2", arcade.EnemySelector, root, "OnEnemySelect", 2);
-
-		arcade.LevelSelector = Go("Level Select", root, false);
-		ArcadeLevelGenerator gen = arcade.LevelSelector.AddComponent<ArcadeLevelGenerator>();
-		gen.gridPanel = Go("Panel", arcade.LevelSelector).AddComponent<UIPanel>();
-		gen.gridParent = Go("Grid", gen.gridPanel.gameObject).AddComponent<UIGrid>().transform;
-		GameObject item = gen.gridItem = Button("Level Item", Go("Templates", root, false), null, "OnLevelSelect");
-		item.GetComponent<UIButtonEvent>().targets[0].target = item;
-		item.AddComponent<UIDragObject>();
-		item.AddComponent<ArcadeLevelController>().Label = Label("Label", item);
-		levelBack = Button("Back", arcade.LevelSelector, root, "OnLevelBack");
-
-		arcade.CharacterSelector = Go("Character Select", root, false);
-		chars = arcade.CharacterSelector.AddComponent<CharacterSelectController>();
-		foreach (string f in new[] { "Name", "Health", "Level", "Attack", "Defense", "Break" })
-			foreach (string pl in new[] { "P1", "P2" })
-				typeof(CharacterSelectController).GetField(pl + f).SetValue(chars, Label(pl + " " + f, arcade.CharacterSelector));
-		chars.P1Fade = Go("P1 Fade", arcade.CharacterSelector).AddComponent<TweenColor>();
-		chars.P1SlideIn = Go("P1 Slide", arcade.CharacterSelector).AddComponent<TweenPosition>();
-		chars.P2Fade = Go("P2 Fade", arcade.CharacterSelector).AddComponent<TweenColor>();
-		chars.P2SlideIn = Go("P2 Slide", arcade.CharacterSelector).AddComponent<TweenPosition>();
-		chars.PopupUI = Go("Locked Popup", arcade.CharacterSelector);
-		lockBtn = Button("Lock 6", arcade.CharacterSelector, arcade.CharacterSelector, "OnLocked");
-		unlockBtn = Button("Unlock", chars.PopupUI, arcade.CharacterSelector, "OnUnlock");
-		cancelBtn = Button("Cancel", chars.PopupUI, arcade.CharacterSelector, "OnCancel");
-		charGo = Button("Go", arcade.CharacterSelector, root, "OnCharacterGo");
-
-		arcade.StageSelector = Go("Stage Select", root, false);
-		stages = arcade.StageSelector.AddComponent<StageSelect>();
-		stages.StageName = Label("Stage Name", arcade.StageSelector);
-		stages.StagePortrait = Go("Stage Portrait", arcade.StageSelector).AddComponent<UISprite>();
-		stages.Fade = Go("Fade", arcade.StageSelector).AddComponent<TweenColor>();
-		stages.SlideIn = Go("Slide", arcade.StageSelector).AddComponent<TweenPosition>();
-		stageBtn = Button("Arena 2", arcade.StageSelector, arcade.StageSelector, "OnStageSelect", 1);
-		stageGo = Button("Go", arcade.StageSelector, root, "OnReadyGo");
-
-		arcade.ReadyGO = Go("Ready", root, false);
-		readyGo = Button("Go", arcade.ReadyGO, root, "OnStageGo");
-		root.SetActive(true);
-		Host.Frame();
-	}
-
-	static GameObject Level(int n)
-	{
-		return arcade.LevelSelector.GetComponent<ArcadeLevelGenerator>().gridParent.Find("Level " + n.ToString("000")).gameObject;
-	}
-
-	static void TapAndSettle(GameObject b)
-	{
-		Host.Tap(b);
-		Settle();
 	}
 
 	[Fact]
@@ -206,30 +113,32 @@ public class MenuTests
 	{
 		Start();
 		Character.Manager.Characters[2].ArcadeLevel = 3;
-		Arcade();
-		TapAndSettle(enemyBtn);
+		EnterArcade();
+		Tap("Japan Mech");
 		Assert.Equal(2, Game.P2Index);
 		Assert.Equal("Japan Mech", arcade.charName.text);
 		Assert.False(arcade.EnemySelector.activeSelf);
-		Assert.Equal("Level 3", Level(3).GetComponent<ArcadeLevelController>().Label.text);
-		TapAndSettle(Level(3));
+		Assert.Equal("Level 3", Find("Level 003").GetComponent<ArcadeLevelController>().Label.text);
+		Tap("Level 003");
 		Assert.Equal(3, Game.Manager.P2.Level);
 		Assert.True(arcade.CharacterSelector.activeSelf);
 
+		CharacterSelectController chars = arcade.CharacterSelector.GetComponent<CharacterSelectController>();
 		Assert.Equal(5, Game.P1Index);
 		Assert.Equal("Britain Mech", chars.P1Name.text);
 		Assert.Equal(Character.Manager.Characters[5].Defense.ToString(), chars.P1Defense.text);
 		Assert.Equal("[7ba006]Level[-] 3", chars.P2Level.text);
 
-		TapAndSettle(charGo);
+		Tap("Go");
 		Assert.True(arcade.StageSelector.activeSelf);
 		Assert.Equal("Arena 1", Game.BattleArena.Name);
-		TapAndSettle(stageBtn);
+		Tap("Arena 2");
+		StageSelect stages = arcade.StageSelector.GetComponent<StageSelect>();
 		Assert.Equal("Arena 2", stages.StageName.text);
 		Assert.Equal("Arena 2 Portrait", stages.StagePortrait.spriteName);
-		TapAndSettle(stageGo);
+		Tap("Go");
 		Assert.True(arcade.ReadyGO.activeSelf);
-		Host.Tap(readyGo);
+		Host.Tap(Find("Go"));
 		Assert.True(Host.RunUntil(() => Application.loadedLevel == 12 && !Game.Manager.isLoading, 30f));
 		Assert.Same(Character.Manager.Characters[5], Game.Manager.P1);
 		Assert.Equal(3, Game.Manager.P2.Level);
@@ -240,32 +149,21 @@ public class MenuTests
 	public void MainMenuLockedUntilTheFirstNodeIsFinished()
 	{
 		Start();
-		MainMenu();
-		Assert.False(btn["OnArcade"].GetComponent<BoxCollider>().enabled);
-		Assert.False(btn["OnMulti"].GetComponent<BoxCollider>().enabled);
-		Assert.True(btn["OnStory"].GetComponent<BoxCollider>().enabled);
+		Assert.False(Find("Survival").GetComponent<BoxCollider>().enabled);
+		Assert.False(Find("Multiplayer").GetComponent<BoxCollider>().enabled);
+		Assert.True(Find("Story").GetComponent<BoxCollider>().enabled);
 		Assert.Equal(Color.gray, menu.widgets[0].color);
 
-		Start();
-		Campaign.Manager.Missions[0].Nodes[0].Finished = true;
-		MainMenu();
-		Assert.True(btn["OnArcade"].GetComponent<BoxCollider>().enabled);
+		Start(true);
+		Assert.True(Find("Survival").GetComponent<BoxCollider>().enabled);
 		Assert.Equal(Color.white, menu.widgets[0].color);
-	}
-
-	static void Escape()
-	{
-		Host.PressKey(KeyCode.Escape);
-		Host.Frame();
-		Settle();
 	}
 
 	[Fact]
 	public void BackKeyFollowsTheVisiblePanel()
 	{
 		Start();
-		MainMenu();
-		TapAndSettle(btn["OnOptions"]);
+		Tap("Options");
 		Escape();
 		Assert.True(menu.mainUI.activeSelf);
 		Assert.False(Host.QuitRequested);
@@ -273,11 +171,11 @@ public class MenuTests
 		Assert.True(Host.QuitRequested);
 
 		Start();
-		Arcade(true);
-		TapAndSettle(enemyBtn);
-		TapAndSettle(Level(1));
-		TapAndSettle(charGo);
-		TapAndSettle(stageGo);
+		EnterArcade();
+		Tap("Japan Mech");
+		Tap("Level 001");
+		Tap("Go");
+		Tap("Go");
 		// Escape waits while the shop's aliens panel is open, and while a fade runs.
 		GameObject aliens = ((ShopController)Object.FindObjectOfType(typeof(ShopController))).AliensUI;
 		aliens.SetActive(true);
@@ -303,14 +201,14 @@ public class MenuTests
 	{
 		Start();
 		Character.Manager.Characters[2].ArcadeLevel = 12;
-		Arcade();
-		TapAndSettle(enemyBtn);
-		Transform grid = Level(12).transform.parent;
+		EnterArcade();
+		Tap("Japan Mech");
+		Transform grid = Find("Level 012").transform.parent;
 		Assert.Equal(12, grid.childCount);
 
 		Character.Manager.Characters[2].ArcadeLevel = 2;
-		TapAndSettle(levelBack);
-		TapAndSettle(enemyBtn);
+		Tap("Back");
+		Tap("Japan Mech");
 		Assert.Equal(2, grid.childCount);
 	}
 
@@ -318,17 +216,18 @@ public class MenuTests
 	public void LockedAlienOpensThePopupAndUnlockGoesToTheUnlockShop()
 	{
 		Start();
-		Arcade();
-		TapAndSettle(enemyBtn);
-		TapAndSettle(Level(1));
-		Assert.False(chars.PopupUI.activeSelf);
-		Host.Tap(lockBtn);
-		Assert.True(chars.PopupUI.activeSelf);
-		Host.Tap(cancelBtn);
-		Assert.False(chars.PopupUI.activeSelf);
-		Host.Tap(lockBtn);
-		Host.Tap(unlockBtn);
-		Assert.False(chars.PopupUI.activeSelf);
+		EnterArcade();
+		Tap("Japan Mech");
+		Tap("Level 001");
+		GameObject popup = arcade.CharacterSelector.GetComponent<CharacterSelectController>().PopupUI;
+		Assert.False(popup.activeSelf);
+		Tap("Alien Brute");
+		Assert.True(popup.activeSelf);
+		Tap("Cancel");
+		Assert.False(popup.activeSelf);
+		Tap("Alien Brute");
+		Host.Tap(Find("Unlock"));
+		Assert.False(popup.activeSelf);
 		Assert.True(Host.RunUntil(() => Application.loadedLevel == 10, 30f));
 	}
 }

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
+using static ActionTypes;
 
 public class TutorialTests
 {
@@ -27,18 +28,28 @@ public class TutorialTests
 		dc.endActions = new[] { new DialogueAction { Action = EndActions.TutorialState, Parameter = 2 } };
 		dc.OnSkip();
 		Assert.Equal(TutorialStates.Tutorial2, Game.TutorialState);
+		tc = null;
+		Host.LevelLoaded += Tutorial;
 		Assert.True(Host.RunUntil(() => Application.loadedLevel == 2 && !game.isLoading && !game.isFading, 30f));
+		Host.LevelLoaded -= Tutorial;
+		Assert.Equal(TutorialStates.Tutorial0, Game.TutorialState);
+		return tc;
+	}
 
+	static TutorialController tc;
+
+	/// <summary>Level 2's tutorial as the scene holds it: blank panels, a screen button, the battle HUD's buttons.</summary>
+	static void Tutorial(int level)
+	{
 		BattleController bc = BattleController.Manager;
 		Transform hud = bc.transform.Find("Life Bars");
 		GameObject t = Scenes.Blank("Tutorial", null, null, false);
-		TutorialController tc = t.AddComponent<TutorialController>();
+		tc = t.AddComponent<TutorialController>();
 		tc.Panels = new GameObject[28];
 		for (int i = 0; i < 28; i++) tc.Panels[i] = Scenes.Blank("Panel " + i, t);
 		GameObject screen = Scenes.Blank("Tutorial Screen", t);
 		tc.ScreenTap = screen.AddComponent<BoxCollider>();
-		UIButtonEvent e = screen.AddComponent<UIButtonEvent>();
-		e.targets = new[] { new TargetObject { target = t, functionName = "OnNextPress" } };
+		screen.AddComponent<UIButtonEvent>().targets = new[] { new TargetObject { target = t, functionName = "OnNextPress" } };
 		tc.BtnAttack = Col(hud, "Actions/Category Menu/Attack Button");
 		tc.BtnDefend = Col(hud, "Actions/Category Menu/Defend Button");
 		tc.BtnThrow = Col(hud, "Actions/Category Menu/Throw Button");
@@ -51,8 +62,6 @@ public class TutorialTests
 		tc.pause = Col(hud, "Pause Button");
 		tc.BattleControls = bc;
 		t.SetActive(true);
-		Assert.Equal(TutorialStates.Tutorial0, Game.TutorialState);
-		return tc;
 	}
 
 	static BoxCollider Col(Transform hud, string path)
@@ -74,11 +83,6 @@ public class TutorialTests
 		Host.Frames(2);
 	}
 
-	static void Moves(ActionTypes[] slots, params ActionTypes[] expected)
-	{
-		Assert.Equal(expected, slots);
-	}
-
 	[Fact]
 	public void TutorialRunsFromItsStartThroughTheScriptedRounds()
 	{
@@ -98,20 +102,26 @@ public class TutorialTests
 		// Round 1: charge attack against a break, break against a block, block against an attack.
 		Step(6); Assert.False(tc.actions[0].enabled); Tap(tc.actions[2]);
 		Step(7); Assert.False(tc.actions[2].enabled); Tap(tc.actions[3]);
-		Step(8); Tap(tc.actions[6]);
+		Step(8);
+		// The scripted steps keep the category menu open between picks (param 1: open).
+		TargetObject category = tc.Actions.GetComponent<UIButtonEvent>().targets[0];
+		Assert.Equal(1, category.param);
+		Tap(tc.actions[6]);
 		Step(9);
-		Moves(BattleController.P1Action, ActionTypes.ChargeAttack, ActionTypes.Break, ActionTypes.Defend);
-		Moves(BattleController.P2Action, ActionTypes.Break, ActionTypes.Defend, ActionTypes.Attack);
+		Assert.Equal(new[] { ChargeAttack, Break, Defend }, BattleController.P1Action);
+		Assert.Equal(new[] { Break, Defend, Attack }, BattleController.P2Action);
 		Step(10);
 		Assert.True(game.P2Health < p2Health);
+		Assert.Equal(0, category.param);
 		for (int i = 10; i < 16; i++) { Step(i); Tap(tc.ScreenTap); }
 		// Round 2: two blocks against attacks, then an attack against a block.
 		Step(16); Tap(tc.actions[6]);
 		Step(17); Tap(tc.actions[6]);
+		Assert.Equal(1, category.param);
 		Step(18); Tap(tc.actions[0]);
 		Step(19);
-		Moves(BattleController.P1Action, ActionTypes.Defend, ActionTypes.Defend, ActionTypes.Attack);
-		Moves(BattleController.P2Action, ActionTypes.Attack, ActionTypes.Attack, ActionTypes.Defend);
+		Assert.Equal(new[] { Defend, Defend, Attack }, BattleController.P1Action);
+		Assert.Equal(new[] { Attack, Attack, Defend }, BattleController.P2Action);
 		Step(20);
 		Assert.Equal(game.P1.Health, game.P1Health);
 		Assert.Equal(3, game.P1Special);
@@ -120,7 +130,7 @@ public class TutorialTests
 		p2Health = game.P2Health;
 		Tap(tc.BtnSpecial);
 		Step(21);
-		Moves(BattleController.P1Action, ActionTypes.Special, ActionTypes.Special, ActionTypes.Special);
+		Assert.Equal(new[] { Special, Special, Special }, BattleController.P1Action);
 		Step(22);
 		Assert.True(game.P2Health < p2Health);
 		Assert.Equal(DialogueStates.Mission1End, Game.DialogueState);

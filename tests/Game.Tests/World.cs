@@ -17,12 +17,14 @@ static class World
 		Host.DeviceModel = "PC";
 		Host.InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		Scenes.Attach();
+		Scenes.Menus = false;
 		UnityEngine.Random.seed = 1;
 		BattleController.battleRandom = new System.Random(100);
 		Game.Mode = GameModes.Arcade;
 		Game.Coins = 0;
 		Game.State = States.Title;
 		Game.PlayState = PlayStates.WorldMap;
+		Game.TutorialState = TutorialStates.Tutorial0;
 		Game.isCameraReady = false;
 		Game.isConnected = false;
 		Game.AttackExpGain = Game.DefenseExpGain = Game.BreakExpGain = 0;
