@@ -15,6 +15,7 @@ using UnityEngine;
 public static class Program
 {
 	static Dictionary<UILabel, string> shown = new Dictionary<UILabel, string>();
+	static int level;
 	static UISprite fade;
 	static string fadeShown;
 	static float fadeAlpha;
@@ -42,7 +43,6 @@ public static class Program
 		{
 			Step();
 		}
-		Console.WriteLine("level " + Application.loadedLevel + " loaded");
 
 		int result = 0;
 		if (args.Length > 0 && args[0] == "--fight") result = Fight.Run(args);
@@ -92,6 +92,7 @@ public static class Program
 	public static void Step()
 	{
 		Host.Frame();
+		if (Application.loadedLevel != level) Console.WriteLine("level " + (level = Application.loadedLevel) + " loaded");
 		if (fade)
 		{
 			float a = fade.color.a;

@@ -68,6 +68,9 @@ namespace UnityEngine
 		// What NGUI's UICamera does on a tap.
 		public static void Tap(GameObject go)
 		{
+			// The touch ray finds an object only through an enabled collider.
+			Collider col = go.GetComponent<Collider>();
+			if (col != null && !col.enabled) return;
 			go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
