@@ -50,8 +50,8 @@ public static class Match
 		Tap("Ready");
 		string go = Localization.instance.Get("Go");
 		while (!mc.StageSelectUI.activeSelf) {
-			if (!Until(() => mc.StageSelectUI.activeSelf || mc.CharacterGoText.text == go, 60f)) return Fail("the other side never got ready");
-			if (!mc.StageSelectUI.activeSelf && Settled()) Tap("Ready");
+			if (!Until(() => mc.StageSelectUI.activeSelf || (mc.CharacterGoText.text == go && Settled()), 60f)) return Fail("the other side never got ready");
+			if (!mc.StageSelectUI.activeSelf) Tap("Ready");
 		}
 		Until(Settled, 10f);
 		Console.WriteLine("Fighters: host " + Side(true).Name + " (level " + Side(true).Level + ", " + Side(true).Health + " HP) vs client "

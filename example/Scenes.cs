@@ -36,19 +36,13 @@ public static partial class Scenes
 		return Blank(name, parent).AddComponent<T>();
 	}
 
-	/// <summary>An arena: the start markers, the main camera, a BluetoothPlayer (single player touches it too) and the battle HUD.</summary>
+	/// <summary>An arena: the start markers, the main camera and the battle HUD. The BluetoothPlayer
+	/// that single player touches too is kept on the Game Manager.</summary>
 	public static void Battle(int level)
 	{
 		Blank("P1Start", null, "P1Start").transform.position = new Vector3(-2f, 0f, 0f);
 		Blank("P2Start", null, "P2Start").transform.position = new Vector3(2f, 0f, 0f);
 		Blank("Main Camera", null, "MainCamera").AddComponent<Camera>();
-		// The BluetoothPlayer's Awake uses its panels, so they are set before it wakes.
-		GameObject player = Blank("Bluetooth Player", null, null, false);
-		BluetoothPlayer bt = player.AddComponent<BluetoothPlayer>();
-		bt.SelectionModeUI = Blank("Selection Mode", null, null, false);
-		bt.mLoadingPanel = Blank("Loading Panel", null, null, false);
-		bt.createLabel = Add<UILabel>("Create Label");
-		player.SetActive(true);
 		GameObject hud = (GameObject)Object.Instantiate(Resources.Load("Controllers/Battle Controller"));
 		hud.name = "Battle Controller";
 	}
