@@ -102,6 +102,10 @@ public class DialogueController : MonoBehaviour {
 			sprRightAvatar.transform.gameObject.SetActive(false);
 		}
 		
+		if(txtName.text != entries[entryIndex].avatarName) {
+			txtName.text = entries[entryIndex].avatarName;
+		}
+		
 
 		// The shown text sorts before the full line while it is still a partial prefix. Once the
 		// two are equal, typing stops.

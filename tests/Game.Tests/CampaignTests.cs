@@ -309,6 +309,7 @@ public class CampaignTests
 		Host.RunUntil(() => { if (!shown.Contains(d.txtDialogue.text)) shown.Add(d.txtDialogue.text); return d.txtDialogue.text.EndsWith("no"); }, 10f);
 		Assert.Equal(new[] { "", "G", "Go", "Go ", "Go [FF0000]", "Go [FF0000]n", "Go [FF0000]no" }, shown);
 		Assert.Equal("USA Mech", d.sprLeftAvatar.spriteName);
+		Assert.Equal("USA Mech", d.txtName.text);
 		Assert.False(d.sprRightAvatar.gameObject.activeSelf);
 
 		// Next mid-line completes the line; the next tap advances.
@@ -321,6 +322,7 @@ public class CampaignTests
 		Assert.Equal(1, d.entryIndex);
 		Assert.StartsWith("N", d.txtDialogue.text);
 		Assert.True(d.sprRightAvatar.gameObject.activeSelf);
+		Assert.Equal("Alien Brute", d.txtName.text);
 
 		// On the last entry Next ends the dialogue even mid-line: the end actions run.
 		Host.Tap(next);
