@@ -4,7 +4,7 @@ using UnityEngine;
 /// Panel whose contents are laid out in pages side by side; UIDragPage turns a swipe into PageNext
 /// or PagePrev, which move the contents by one page.
 /// </summary>
-[AddComponentMenu("NGUI/NorviVia/Paged Panel")]
+[AddComponentMenu("NGUI/Custom/Paged Panel")]
 public class UIPagedPanel : MonoBehaviour
 {
 	/// <summary>

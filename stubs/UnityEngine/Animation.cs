@@ -118,9 +118,6 @@ namespace UnityEngine
 			return true;
 		}
 
-		public void CrossFade(string animation) { Play(animation); }
-		public void CrossFade(string animation, float fadeLength) { Play(animation); }
-
 		// Plays after the current clip ends (at once when nothing plays).
 		public AnimationState PlayQueued(string animation)
 		{

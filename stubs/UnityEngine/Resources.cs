@@ -1,5 +1,7 @@
 // Stands in for the Unity engine API: Resources and TextAsset, reading the project's Resources folder
-// (<path>.json prefabs in the format of notes/contract.md, <path>.txt text assets).
+// (<path>.txt text assets; <path>.json prefabs: name, tag, active, position/rotation/scale, components with
+// their field values, children; a string given to an object field is a path inside the prefab, "" for its
+// root, or "res:<path>" for another resource).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -15,7 +17,6 @@ namespace UnityEngine
 		internal string content = "";
 
 		public string text { get { return content; } }
-		public byte[] bytes { get { return Encoding.UTF8.GetBytes(content); } }
 
 		public override string ToString() { return content; }
 	}

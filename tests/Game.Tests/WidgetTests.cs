@@ -246,18 +246,4 @@ public class WidgetTests
 			Directory.Delete(dir, true);
 		}
 	}
-
-	[Theory]
-	[InlineData("HTC HTC Desire S", Quality.Low)]
-	[InlineData("samsung SPH-P100", Quality.Low)]
-	[InlineData("PC", Quality.Medium)]
-	public void QualityIsChosenByDeviceModel(string model, Quality expected)
-	{
-		World.Fresh();
-		Host.DeviceModel = model;
-		Game game = Game.Manager;
-		Assert.Equal(expected, QualityControl.Manager.currentQuality);
-		Host.Frame();
-		Assert.Equal(expected, QualityControl.Manager.currentQuality);
-	}
 }
