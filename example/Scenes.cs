@@ -36,6 +36,31 @@ public static partial class Scenes
 		return Blank(name, parent).AddComponent<T>();
 	}
 
+	/// <summary>A label with the game's font (the game reads label.font.name when it localizes).</summary>
+	public static UILabel Label(string name, GameObject parent = null)
+	{
+		UILabel label = Add<UILabel>(name, parent);
+		label.font = ((GameObject)Resources.Load("Fonts/Default")).GetComponent<UIFont>();
+		return label;
+	}
+
+	/// <summary>A button with its collider whose UIButtonEvent sends fn(param) to target on each click.</summary>
+	public static GameObject Button(string name, GameObject parent, GameObject target, string fn, int param = 0)
+	{
+		return Button(Blank(name, parent), target, fn, param);
+	}
+
+	/// <summary>Makes b such a button; with no target it sends to itself.</summary>
+	public static GameObject Button(GameObject b, GameObject target, string fn, int param = 0)
+	{
+		b.AddComponent<BoxCollider>();
+		UIButtonEvent e = b.AddComponent<UIButtonEvent>();
+		e.trigger = UIButtonEvent.Trigger.OnClick;
+		e.ButtonFrequency = 0f;
+		e.targets = new[] { new TargetObject { target = target ?? b, functionName = fn, param = param } };
+		return b;
+	}
+
 	/// <summary>An arena: the start markers, the main camera and the battle HUD. The BluetoothPlayer
 	/// that single player touches too is kept on the Game Manager.</summary>
 	public static void Battle(int level)

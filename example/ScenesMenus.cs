@@ -21,9 +21,9 @@ public static partial class Scenes
 		menu.col.enabled = false;
 		string[] names = { "Story", "Arcade", "Survival", "Multiplayer", "Shop", "Home", "Options", "More Games", "Support", "Privacy" };
 		string[] fns = { "OnStory", "OnArcade", "OnSurvival", "OnMulti", "OnShop", "OnHome", "OnOptions", "MoreGames", "Support", "Privacy" };
-		for (int i = 0; i < names.Length; i++) MenuButton(names[i], main, root, fns[i]);
-		menu.FreeOresBtn = MenuButton("Free Ores", main, root, "FreeOres");
-		MenuButton("Back", menu.optionsUI, root, "OnBack");
+		for (int i = 0; i < names.Length; i++) Button(names[i], main, root, fns[i]);
+		menu.FreeOresBtn = Button("Free Ores", main, root, "FreeOres");
+		Button("Back", menu.optionsUI, root, "OnBack");
 		// Survival and Multiplayer stay locked, their icons grey, until the first story node is finished.
 		GameObject survival = main.transform.Find("Survival").gameObject, multi = main.transform.Find("Multiplayer").gameObject;
 		menu.buttons = new[] { survival.GetComponent<BoxCollider>(), multi.GetComponent<BoxCollider>() };
@@ -48,17 +48,17 @@ public static partial class Scenes
 		arcade.charPortrait = Blank("Enemy Portrait", root);
 		arcade.EnemySelector = Blank("Enemy Select", root);
 		for (int i = 0; i < Character.Manager.Characters.Count; i++)
-			MenuButton(Character.Manager.Characters[i].Name, arcade.EnemySelector, root, "OnEnemySelect", i);
+			Button(Character.Manager.Characters[i].Name, arcade.EnemySelector, root, "OnEnemySelect", i);
 
 		GameObject panel = arcade.LevelSelector = Blank("Level Select", root, null, false);
 		ArcadeLevelGenerator gen = panel.AddComponent<ArcadeLevelGenerator>();
 		gen.gridPanel = Add<UIPanel>("Panel", panel);
 		gen.gridParent = Add<UIGrid>("Grid", gen.gridPanel.gameObject).transform;
-		GameObject item = gen.gridItem = MenuButton("Level Item", Blank("Templates", root, null, false), null, "OnLevelSelect");
+		GameObject item = gen.gridItem = Button("Level Item", Blank("Templates", root, null, false), null, "OnLevelSelect");
 		item.GetComponent<UIButtonEvent>().targets[0].target = item;
 		item.AddComponent<UIDragObject>();
 		item.AddComponent<ArcadeLevelController>().Label = Label("Label", item);
-		MenuButton("Back", panel, root, "OnLevelBack");
+		Button("Back", panel, root, "OnLevelBack");
 
 		panel = arcade.CharacterSelector = Blank("Character Select", root, null, false);
 		CharacterSelectController cs = panel.AddComponent<CharacterSelectController>();
@@ -68,12 +68,12 @@ public static partial class Scenes
 		cs.P1Fade = Add<TweenColor>("P1 Fade", panel); cs.P2Fade = Add<TweenColor>("P2 Fade", panel);
 		cs.P1SlideIn = Add<TweenPosition>("P1 Slide In", panel); cs.P2SlideIn = Add<TweenPosition>("P2 Slide In", panel);
 		cs.PopupUI = Blank("Locked Popup", panel);
-		MenuButton("Unlock", cs.PopupUI, panel, "OnUnlock");
-		MenuButton("Cancel", cs.PopupUI, panel, "OnCancel");
+		Button("Unlock", cs.PopupUI, panel, "OnUnlock");
+		Button("Cancel", cs.PopupUI, panel, "OnCancel");
 		// A fighter still locked opens the popup instead of being picked.
 		for (int i = 0; i < Character.Manager.Characters.Count; i++)
-			MenuButton(Character.Manager.Characters[i].Name, panel, panel, Character.Manager.Characters[i].Unlocked ? "OnSelect" : "OnLocked", i);
-		MenuButton("Go", panel, root, "OnCharacterGo");
+			Button(Character.Manager.Characters[i].Name, panel, panel, Character.Manager.Characters[i].Unlocked ? "OnSelect" : "OnLocked", i);
+		Button("Go", panel, root, "OnCharacterGo");
 
 		panel = arcade.StageSelector = Blank("Stage Select", root, null, false);
 		StageSelect ss = panel.AddComponent<StageSelect>();
@@ -82,24 +82,12 @@ public static partial class Scenes
 		ss.Fade = Add<TweenColor>("Stage Fade", panel);
 		ss.SlideIn = Add<TweenPosition>("Stage Slide In", panel);
 		for (int i = 0; i < Arena.Manager.arenas.Length; i++)
-			MenuButton(Arena.Manager.arenas[i].Name, panel, panel, "OnStageSelect", i);
-		MenuButton("Go", panel, root, "OnReadyGo");
+			Button(Arena.Manager.arenas[i].Name, panel, panel, "OnStageSelect", i);
+		Button("Go", panel, root, "OnReadyGo");
 
 		arcade.ReadyGO = Blank("Ready", root, null, false);
-		MenuButton("Go", arcade.ReadyGO, root, "OnStageGo");
+		Button("Go", arcade.ReadyGO, root, "OnStageGo");
 		root.SetActive(true);
 		return arcade;
-	}
-
-	/// <summary>A button with its collider whose UIButtonEvent sends fn(param) to target on each click.</summary>
-	static GameObject MenuButton(string name, GameObject parent, GameObject target, string fn, int param = 0)
-	{
-		GameObject b = Blank(name, parent);
-		b.AddComponent<BoxCollider>();
-		UIButtonEvent e = b.AddComponent<UIButtonEvent>();
-		e.trigger = UIButtonEvent.Trigger.OnClick;
-		e.ButtonFrequency = 0f;
-		e.targets = new[] { new TargetObject { target = target, functionName = fn, param = param } };
-		return b;
 	}
 }

@@ -48,19 +48,4 @@ public static partial class Scenes
 		root.SetActive(true);
 		return mc;
 	}
-
-	static UILabel Label(string name, GameObject parent)
-	{
-		UILabel l = Add<UILabel>(name, parent);
-		l.font = ((GameObject)Resources.Load("Fonts/Default")).GetComponent<UIFont>();
-		return l;
-	}
-
-	/// <summary>A button whose UIButtonEvent sends fn(param) to target when pressed.</summary>
-	static GameObject Button(string name, GameObject parent, GameObject target, string fn, int param = 0)
-	{
-		GameObject b = Blank(name, parent);
-		b.AddComponent<UIButtonEvent>().targets = new[] { new TargetObject { target = target, functionName = fn, param = param } };
-		return b;
-	}
 }

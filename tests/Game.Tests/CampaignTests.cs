@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
+using static Scenes;
 
 public class CampaignTests
 {
@@ -23,24 +24,6 @@ public class CampaignTests
 	static GameObject Go(string name, GameObject parent = null, bool active = true)
 	{
 		return Scenes.Blank(name, parent, null, active);
-	}
-
-	static UILabel Label(string name, GameObject parent)
-	{
-		UILabel l = Go(name, parent).AddComponent<UILabel>();
-		l.font = ((GameObject)Resources.Load("Fonts/Default")).GetComponent<UIFont>();
-		return l;
-	}
-
-	/// <summary>Makes b a button whose UIButtonEvent sends fn to target (b itself if null) on a click.</summary>
-	static GameObject Button(GameObject b, GameObject target, string fn)
-	{
-		b.AddComponent<BoxCollider>();
-		UIButtonEvent e = b.AddComponent<UIButtonEvent>();
-		e.trigger = UIButtonEvent.Trigger.OnClick;
-		e.ButtonFrequency = 0f;
-		e.targets = new[] { new TargetObject { target = target ?? b, functionName = fn } };
-		return b;
 	}
 
 	static void Loaded(int level)

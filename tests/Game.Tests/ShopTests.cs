@@ -3,6 +3,7 @@ using System.IO;
 using Muneris.VirtualStore;
 using UnityEngine;
 using Xunit;
+using static Scenes;
 
 /// <summary>
 /// The shop (level 7) as the scene would hold it: a ShopControl-tagged ShopController, its panels as
@@ -36,22 +37,6 @@ public class ShopTests
 		Host.PrefsFile = file;
 		Host.Reset();
 		World.Boot();
-	}
-
-	static UILabel Label(string name, GameObject parent)
-	{
-		UILabel l = Scenes.Add<UILabel>(name, parent);
-		l.font = (UIFont)Resources.Load("Fonts/Default", typeof(UIFont));
-		return l;
-	}
-
-	static GameObject Button(string name, GameObject parent, GameObject target, string fn, int param = 0)
-	{
-		UIButtonEvent b = Scenes.Add<UIButtonEvent>(name, parent);
-		b.trigger = UIButtonEvent.Trigger.OnClick;
-		b.ButtonFrequency = 0;
-		b.targets = new TargetObject[] { new TargetObject { target = target, functionName = fn, param = param } };
-		return b.gameObject;
 	}
 
 	static void Tap(GameObject go)

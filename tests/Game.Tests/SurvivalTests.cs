@@ -2,30 +2,13 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
+using static Scenes;
 
 public class SurvivalTests
 {
 	static GameObject Go(string name, GameObject parent = null, bool active = true)
 	{
 		return Scenes.Blank(name, parent, null, active);
-	}
-
-	static UILabel Label(string name, GameObject parent)
-	{
-		UILabel l = Go(name, parent).AddComponent<UILabel>();
-		l.font = ((GameObject)Resources.Load("Fonts/Default")).GetComponent<UIFont>();
-		return l;
-	}
-
-	/// <summary>A button on go whose UIButtonEvent sends fn(param) to target on a click.</summary>
-	static GameObject Button(GameObject go, GameObject target, string fn, int param = 0)
-	{
-		go.AddComponent<BoxCollider>();
-		UIButtonEvent e = go.AddComponent<UIButtonEvent>();
-		e.trigger = UIButtonEvent.Trigger.OnClick;
-		e.ButtonFrequency = 0f;
-		e.targets = new[] { new TargetObject { target = target, functionName = fn, param = param } };
-		return go;
 	}
 
 	static void Settle()
