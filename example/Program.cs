@@ -10,7 +10,7 @@ using UnityEngine;
 ///   tap &lt;object&gt;   a tap on a named object (OnPress true/false, OnClick)
 ///   key &lt;KeyCode&gt;  a key press, e.g. key Escape
 ///   wait &lt;seconds&gt;  frames for that long
-/// It ends when its input ends. "--fight" plays a battle (Fight.cs), "--host"/"--join" a match (Match.cs).
+/// It ends when its input ends or the game quits. "--fight" plays a battle (Fight.cs), "--host"/"--join" a match (Match.cs).
 /// </summary>
 public static class Program
 {
@@ -33,7 +33,7 @@ public static class Program
 		Host.Reset();
 		Host.Log = s => Console.WriteLine("log: " + s);
 		Scenes.Attach();
-		Scenes.Menus = true;
+		Scenes.Screens = true;
 
 		Game game = Game.Manager;
 		fade = game.FadeUI.GetComponent<UISprite>();
@@ -54,11 +54,11 @@ public static class Program
 		return result;
 	}
 
-	/// <summary>Reads the player's lines until the input ends.</summary>
+	/// <summary>Reads the player's lines until the input ends or the game quits.</summary>
 	static void Play(TextReader input)
 	{
 		string line;
-		while ((line = input.ReadLine()) != null)
+		while (!Host.QuitRequested && (line = input.ReadLine()) != null)
 		{
 			string[] words = line.Trim().Split(new char[] { ' ' }, 2);
 			string arg = words.Length > 1 ? words[1] : "";
@@ -77,7 +77,7 @@ public static class Program
 				case "wait":
 					float seconds = float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture);
 					float until = Time.time + seconds;
-					while (Time.time < until) Step();
+					while (Time.time < until && !Host.QuitRequested) Step();
 					break;
 				case "":
 					break;
@@ -88,10 +88,12 @@ public static class Program
 		}
 	}
 
-	/// <summary>One frame, then the fade screen's change and every shown label whose text changed.</summary>
+	/// <summary>One frame, then the fade screen's change, every shown label (under its parent's name) whose
+	/// text changed, and an address the game opened.</summary>
 	public static void Step()
 	{
 		Host.Frame();
+		if (Host.OpenedURL != null) { Console.WriteLine("open " + Host.OpenedURL); Host.OpenedURL = null; }
 		if (Application.loadedLevel != level) Console.WriteLine("level " + (level = Application.loadedLevel) + " loaded");
 		if (fade)
 		{
@@ -105,7 +107,8 @@ public static class Program
 			string text;
 			if (shown.TryGetValue(label, out text) && text == label.text) continue;
 			shown[label] = label.text;
-			if (!string.IsNullOrEmpty(label.text)) Console.WriteLine("[" + label.name + "] " + label.text);
+			Transform parent = label.transform.parent;
+			if (!string.IsNullOrEmpty(label.text)) Console.WriteLine("[" + (parent ? parent.name + "/" : "") + label.name + "] " + label.text);
 		}
 	}
 }

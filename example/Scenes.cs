@@ -13,12 +13,23 @@ public static partial class Scenes
 		Host.LevelLoaded += Populate;
 	}
 
+	/// <summary>Put in the levels' screens too (the start sets it; tests that build a screen themselves
+	/// leave it off). The arenas, the tutorial and the multiplayer screens are always put in.</summary>
+	public static bool Screens;
+
 	public static void Populate(int level)
 	{
 		if (level == 2 || level == 3 || (level >= 12 && level <= 18)) Battle(level);
+		if (level == 2) Tutorial();
 		if (level == 5) Multiplayer();
-		if (Menus && level == 1) MainMenu();
-		if (Menus && level == 4) Arcade();
+		if (!Screens) return;
+		if (level == 1) MainMenu();
+		if (level == 4) Arcade();
+		if (level == 6) { MissionGrid(); Shop(false); }
+		if (level == 7 || level == 10) Shop(true);
+		if (level == 8) StoryMap(Campaign.CurrentMissionIndex);
+		if (level == 9) Home();
+		if (level == 11) SurvivalMap();
 	}
 
 	/// <summary>A blank object, optionally tagged, under a parent.</summary>
@@ -42,6 +53,15 @@ public static partial class Scenes
 		UILabel label = Add<UILabel>(name, parent);
 		label.font = ((GameObject)Resources.Load("Fonts/Default")).GetComponent<UIFont>();
 		return label;
+	}
+
+	/// <summary>A mark (a lock, a check), hidden until the game shows it, as a label that says what its icon would.</summary>
+	public static GameObject Mark(string name, GameObject parent, string text)
+	{
+		UILabel label = Label(name, parent);
+		label.text = text;
+		label.gameObject.SetActive(false);
+		return label.gameObject;
 	}
 
 	/// <summary>A button with its collider whose UIButtonEvent sends fn(param) to target on each click.</summary>

@@ -2,13 +2,10 @@ using UnityEngine;
 
 /// <summary>
 /// Level 1's main menu (behind the title) and level 4's arcade select screens, each button named as
-/// the player taps it and sending what the scene's would. Put in only when Menus is set (the start
-/// sets it; tests that boot through level 1 leave it off).
+/// the player taps it and sending what the scene's would, and level 9's world map buttons.
 /// </summary>
 public static partial class Scenes
 {
-	public static bool Menus;
-
 	public static MainMenuController MainMenu()
 	{
 		GameObject root = Blank("Main Menu", null, null, false);
@@ -61,18 +58,7 @@ public static partial class Scenes
 		Button("Back", panel, root, "OnLevelBack");
 
 		panel = arcade.CharacterSelector = Blank("Character Select", root, null, false);
-		CharacterSelectController cs = panel.AddComponent<CharacterSelectController>();
-		foreach (string f in new[] { "Name", "Health", "Level", "Attack", "Defense", "Break" })
-			foreach (string p in new[] { "P1", "P2" })
-				typeof(CharacterSelectController).GetField(p + f).SetValue(cs, Label(p + " " + f, panel));
-		cs.P1Fade = Add<TweenColor>("P1 Fade", panel); cs.P2Fade = Add<TweenColor>("P2 Fade", panel);
-		cs.P1SlideIn = Add<TweenPosition>("P1 Slide In", panel); cs.P2SlideIn = Add<TweenPosition>("P2 Slide In", panel);
-		cs.PopupUI = Blank("Locked Popup", panel);
-		Button("Unlock", cs.PopupUI, panel, "OnUnlock");
-		Button("Cancel", cs.PopupUI, panel, "OnCancel");
-		// A fighter still locked opens the popup instead of being picked.
-		for (int i = 0; i < Character.Manager.Characters.Count; i++)
-			Button(Character.Manager.Characters[i].Name, panel, panel, Character.Manager.Characters[i].Unlocked ? "OnSelect" : "OnLocked", i);
+		CharacterSelect(panel);
 		Button("Go", panel, root, "OnCharacterGo");
 
 		panel = arcade.StageSelector = Blank("Stage Select", root, null, false);
@@ -89,5 +75,33 @@ public static partial class Scenes
 		Button("Go", arcade.ReadyGO, root, "OnStageGo");
 		root.SetActive(true);
 		return arcade;
+	}
+
+	/// <summary>A character select panel: both sides' labels and tweens, the locked popup, a button per fighter.</summary>
+	public static CharacterSelectController CharacterSelect(GameObject panel)
+	{
+		CharacterSelectController cs = panel.AddComponent<CharacterSelectController>();
+		foreach (string f in new[] { "Name", "Health", "Level", "Attack", "Defense", "Break" })
+			foreach (string p in new[] { "P1", "P2" })
+				typeof(CharacterSelectController).GetField(p + f).SetValue(cs, Label(p + " " + f, panel));
+		cs.P1Fade = Add<TweenColor>("P1 Fade", panel); cs.P2Fade = Add<TweenColor>("P2 Fade", panel);
+		cs.P1SlideIn = Add<TweenPosition>("P1 Slide In", panel); cs.P2SlideIn = Add<TweenPosition>("P2 Slide In", panel);
+		cs.PopupUI = Blank("Locked Popup", panel);
+		Button("Unlock", cs.PopupUI, panel, "OnUnlock");
+		Button("Cancel", cs.PopupUI, panel, "OnCancel");
+		// A fighter still locked opens the popup instead of being picked.
+		for (int i = 0; i < Character.Manager.Characters.Count; i++)
+			Button(Character.Manager.Characters[i].Name, panel, panel, Character.Manager.Characters[i].Unlocked ? "OnSelect" : "OnLocked", i);
+		return cs;
+	}
+
+	/// <summary>Level 9: the world map's buttons.</summary>
+	public static WorldMap Home()
+	{
+		GameObject root = Blank("World Map");
+		WorldMap map = root.AddComponent<WorldMap>();
+		foreach (string b in new[] { "Random", "Multi", "Shop", "Story", "Home", "Back" })
+			Button(b, root, root, "On" + b);
+		return map;
 	}
 }

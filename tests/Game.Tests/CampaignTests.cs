@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
-using static Scenes;
 
 public class CampaignTests
 {
@@ -21,60 +20,27 @@ public class CampaignTests
 		Host.Log = s => log.Add(s);
 	}
 
-	static GameObject Go(string name, GameObject parent = null, bool active = true)
-	{
-		return Scenes.Blank(name, parent, null, active);
-	}
-
 	static void Loaded(int level)
 	{
 		Assert.True(Host.RunUntil(() => Application.loadedLevel == level && !Game.Manager.isLoading && !Game.Manager.isFading, 30f));
 	}
 
-	/// <summary>Level 6 as the scene holds it: the mission manager, its grid, a grid item template and the popup.</summary>
+	/// <summary>Level 6 with its mission grid, entered as the main menu's OnStory does.</summary>
 	static MissionManager MissionGrid()
 	{
-		// As the main menu's OnStory does.
 		Game.Mode = GameModes.Story;
 		World.Load(6);
-		GameObject root = Go("Missions", null, false);
-		MissionManager m = root.AddComponent<MissionManager>();
-		m.gridPanel = Go("Panel", root).AddComponent<UIPanel>();
-		m.gridParent = Go("Grid", m.gridPanel.gameObject).AddComponent<UIGrid>().transform;
-		m.PopupUI = Go("Popup", root, false);
-		GameObject item = Go("Mission", Go("Templates", root, false));
-		CampaignMission c = item.AddComponent<CampaignMission>();
-		c.MissionID = Label("ID", item);
-		c.Name = Label("Name", item);
-		c.Setting = Label("Setting", item);
-		c.Boss = Go("Boss", item).AddComponent<UISprite>();
-		c.GoText = Label("Go", item);
-		c.Check = Go("Check", item);
-		c.lockstatus = Go("Lock", item);
-		m.gridItem = Button(item, null, "OnSelectMission");
-		root.SetActive(true);
+		MissionManager m = Scenes.MissionGrid();
 		Host.Frames(2);
 		return m;
 	}
 
-	/// <summary>Level 8 as the scene holds it for a mission: its nodes on the world map.</summary>
+	/// <summary>Level 8's map of a mission: its nodes.</summary>
 	static NodeController[] WorldMap(int mission)
 	{
-		GameObject map = Go("Map " + mission);
-		int n = Campaign.Manager.Missions[mission].Nodes.Length;
-		NodeController[] nodes = new NodeController[n];
-		for (int i = 0; i < n; i++)
-		{
-			GameObject go = Go("Node " + i, map, false);
-			nodes[i] = go.AddComponent<NodeController>();
-			nodes[i].campaignIndex = mission;
-			nodes[i].nodeIndex = i;
-			nodes[i].Lock = Go("Lock", go);
-			nodes[i].Check = Go("Check", go);
-			Button(go, null, "OnEnter").SetActive(true);
-		}
+		SurvivalController map = Scenes.StoryMap(mission);
 		Host.Frame();
-		return nodes;
+		return map.SurvivalUI.GetComponentsInChildren<NodeController>();
 	}
 
 	/// <summary>Plays the battle with the player's moves (attacks) until the character panel shows.</summary>
@@ -135,16 +101,19 @@ public class CampaignTests
 			Assert.False(nodes[1].Lock.activeSelf);
 			Assert.True(nodes[2].Lock.activeSelf);
 
-			// Node 1 has no P1 preset: character select opens with the arena stored; its Go loads the
-			// arena, where this node's opponent starts at 40% health.
+			// Node 1 has no P1 preset: character select opens with the arena stored; a fighter, Ready
+			// and Go load the arena, where this node's opponent starts at 40% health.
 			Host.Tap(nodes[1].gameObject);
-			Host.Frames(3);
+			Host.RunSeconds(2f);
 			Assert.Equal(8, Application.loadedLevel);
 			Assert.Equal(1, Campaign.CurrentNodeIndex);
 			Assert.Equal("Alien Stalker", Game.Manager.P2.Name);
-			Game.Manager.P1 = Character.Manager.GetCharacter(5);
-			Game.Manager.LoadLevel(Game.BattleArena.levelIndex);
+			Host.Tap(GameObject.Find("Mission 1/Character Select/Japan Mech"));
+			Host.Tap(GameObject.Find("Mission 1/Character Select/Ready"));
+			Host.RunSeconds(2f);
+			Host.Tap(GameObject.Find("Mission 1/Ready Go/Go"));
 			Loaded(3);
+			Assert.Equal("Japan Mech", Game.Manager.P1.Name);
 			Assert.Equal(Game.Manager.P2.Health / 2.5f, Game.Manager.P2Health);
 		}
 		finally { Host.PrefsFile = null; File.Delete(prefs); }
@@ -266,14 +235,8 @@ public class CampaignTests
 	{
 		Start();
 		World.Load(8);
-		GameObject root = Go("Dialogue", null, false);
-		DialogueController d = root.AddComponent<DialogueController>();
+		DialogueController d = Scenes.Dialogue(null);
 		d.key = "Intro";
-		d.sprSceneBG = Go("BG", root).AddComponent<UISprite>();
-		d.sprLeftAvatar = Go("Left", root).AddComponent<UISprite>();
-		d.sprRightAvatar = Go("Right", root).AddComponent<UISprite>();
-		d.txtName = Label("Name", root);
-		d.txtDialogue = Label("Text", root);
 		d.entries = new List<DialogueEntry> {
 			new DialogueEntry { leftImage = "USA Mech", avatarName = "USA Mech", dialogueText = "Go [FF0000]now[-]!", letterPause = 0.1f },
 			new DialogueEntry { rightImage = "Alien Brute", avatarName = "Alien Brute", dialogueText = "Never.", letterPause = 0.1f },
@@ -283,8 +246,7 @@ public class CampaignTests
 			new DialogueAction { Action = EndActions.DialogueState, Parameter = 0 },
 			new DialogueAction { Action = EndActions.Level, Parameter = 6 },
 		};
-		GameObject next = Button(Go("Next", root), root, "OnNext");
-		root.SetActive(true);
+		GameObject next = d.transform.Find("Next").gameObject;
 		Game.DialogueState = DialogueStates.Mission1Start;
 
 		// One character per letterPause, the [markup] tag in one step.

@@ -8,11 +8,11 @@ public class MenuTests
 	static MainMenuController menu;
 	static ArcadeController arcade;
 
-	/// <summary>Boots with the menus in their levels (Scenes.Menus), the first story node finished or not, and taps the title away.</summary>
+	/// <summary>Boots with the menus in their levels (Scenes.Screens), the first story node finished or not, and taps the title away.</summary>
 	static void Start(bool unlocked = false)
 	{
 		World.Fresh();
-		Scenes.Menus = true;
+		Scenes.Screens = true;
 		Campaign.Manager.Missions[0].Nodes[0].Finished = unlocked;
 		log = new List<string>();
 		World.Boot();

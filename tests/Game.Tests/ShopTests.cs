@@ -3,11 +3,9 @@ using System.IO;
 using Muneris.VirtualStore;
 using UnityEngine;
 using Xunit;
-using static Scenes;
 
 /// <summary>
-/// The shop (level 7) as the scene would hold it: a ShopControl-tagged ShopController, its panels as
-/// blank placeholders with the buy scripts on them, and buttons sending what the scene's buttons send.
+/// The shop (level 7) with its screen as the start puts it in.
 /// </summary>
 public class ShopTests
 {
@@ -56,41 +54,18 @@ public class ShopTests
 
 	void OpenShop()
 	{
-		GameObject root = Scenes.Blank("Shop", null, "ShopControl", false);
-		shop = root.AddComponent<ShopController>();
-		categories = shop.CategoriesUI = Scenes.Blank("Categories", root);
-		shop.ItemsUI = Scenes.Blank("Items", root, null, false);
-		shop.NoticeUI = Scenes.Blank("Notice", root, null, false);
-		shop.AliensUI = Scenes.Blank("Aliens", root, null, false);
-		shop.AliensUI.AddComponent<AlienBuyController>();
-
-		shop.StatsUI = Scenes.Blank("Stats", root, null, false);
-		StatBuyController stat = shop.StatsUI.AddComponent<StatBuyController>();
-		stat.Name = Label("Name", shop.StatsUI); stat.Price = Label("Price", shop.StatsUI);
-		stat.Qty = Label("Qty", shop.StatsUI); stat.Desc = Label("Desc", shop.StatsUI);
-		stat.Coins = Label("Coins", shop.StatsUI); stat.Pic = Scenes.Add<UISprite>("Pic", shop.StatsUI);
-		buyItem = Button("Buy", shop.StatsUI, shop.StatsUI, "OnBuyStat");
-
-		shop.MissionsUI = Scenes.Blank("Missions", root, null, false);
-		MissionBuyController mission = shop.MissionsUI.AddComponent<MissionBuyController>();
-		mission.Name = Label("Name", shop.MissionsUI); mission.Price = Label("Price", shop.MissionsUI);
-		mission.Desc = Label("Desc", shop.MissionsUI); mission.Coins = Label("Coins", shop.MissionsUI);
-		mission.Pic = Scenes.Add<UISprite>("Pic", shop.MissionsUI);
-		buyPack = mission.Buy = Button("Buy", shop.MissionsUI, shop.MissionsUI, "OnBuyMission");
-
-		shop.CoinsUI = Scenes.Blank("Coins", root, null, false);
-		CoinsController coins = shop.CoinsUI.AddComponent<CoinsController>();
-		coins.Coins = Label("Coins", shop.CoinsUI); coins.price = Label("Price", shop.CoinsUI);
-		coins.name = Label("Name", shop.CoinsUI); coins.name2 = Label("Name2", shop.CoinsUI);
-		coins.portrait = Scenes.Add<UISprite>("Portrait", shop.CoinsUI);
-		buyCoins = Button("Buy", shop.CoinsUI, shop.CoinsUI, "Buy");
-
-		toStats = Button("Stats", categories, root, "OnStats");
-		toMissions = Button("Missions", categories, root, "OnMissions");
-		toCoins = Button("Coins", categories, root, "OnCoins");
-		root.SetActive(true);
+		shop = Scenes.Shop(true);
+		categories = shop.CategoriesUI;
+		toStats = In(categories, "Stats");
+		toMissions = In(categories, "Missions");
+		toCoins = In(categories, "Coins");
+		buyItem = In(shop.StatsUI, "Buy");
+		buyPack = In(shop.MissionsUI, "Buy");
+		buyCoins = In(shop.CoinsUI, "Buy");
 		Host.Frame();
 	}
+
+	static GameObject In(GameObject panel, string name) { return panel.transform.Find(name).gameObject; }
 
 	/// <summary>The text of the shown purchase popup, null when it is not shown.</summary>
 	static string Result()
@@ -107,7 +82,7 @@ public class ShopTests
 		Start(1000);
 		Tap(toStats);
 		Assert.True(shop.StatsUI.activeSelf);
-		Tap(Button("Item 3", shop.StatsUI, shop.StatsUI, "OnItemSelect", 3));
+		Tap(In(shop.StatsUI, "Item 3"));
 		StatBuyController stat = Panel<StatBuyController>(shop.StatsUI);
 		Assert.Equal(new[] { "Item 3", "A shop item.", "100", "x0", "Item 3 Portrait" },
 			new[] { stat.Name.text, stat.Desc.text, stat.Price.text, stat.Qty.text, stat.Pic.spriteName });
@@ -144,7 +119,7 @@ public class ShopTests
 		Assert.False(buyPack.activeSelf);
 		// Pack 12 is missions 8 to 16: shown while they are locked, unlocking them when bought.
 		SecurePrefs.SetInt("Coins", Game.Coins = 1600);
-		Tap(Button("Pack 12", shop.MissionsUI, shop.MissionsUI, "OnItemSelect", 12));
+		Tap(In(shop.MissionsUI, "Mission Pack 8-16"));
 		Assert.True(buyPack.activeSelf);
 		Tap(buyPack);
 		Assert.Equal(100, Game.Coins);
@@ -157,7 +132,7 @@ public class ShopTests
 		Start(0);
 		Tap(toCoins);
 		Assert.True(shop.CoinsUI.activeSelf);
-		Tap(Button("Pack 1", shop.CoinsUI, shop.CoinsUI, "SelectCoin", 1));
+		Tap(In(shop.CoinsUI, "Coin Pack 1"));
 		CoinsController coins = Panel<CoinsController>(shop.CoinsUI);
 		Assert.Equal(new[] { "13,500", "$3.99", "coins_2.99" }, new[] { coins.name.text, coins.price.text, coins.portrait.spriteName });
 		Tap(buyCoins);
@@ -215,7 +190,7 @@ public class ShopTests
 		// Yes goes on to the coins panel, whose back returns to the categories.
 		Tap(toMissions);
 		Tap(buyPack);
-		Tap(Button("Yes", shop.NoticeUI, shop.gameObject, "OnYes"));
+		Tap(In(shop.NoticeUI, "Yes"));
 		Assert.False(shop.NoticeUI.activeSelf);
 		Assert.True(shop.CoinsUI.activeSelf);
 		Back();

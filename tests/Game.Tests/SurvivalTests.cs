@@ -2,59 +2,25 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
-using static Scenes;
 
 public class SurvivalTests
 {
-	static GameObject Go(string name, GameObject parent = null, bool active = true)
-	{
-		return Scenes.Blank(name, parent, null, active);
-	}
-
 	static void Settle()
 	{
 		Host.RunUntil(() => !Game.Manager.isFading && !Game.Manager.isLoading, 30f);
 	}
 
 	static SurvivalController map;
-	static CharacterSelectController select;
-	static Dictionary<string, GameObject> btn;
 
-	/// <summary>Level 11's screen objects: the map with its nodes, character select and ready panels.</summary>
+	/// <summary>Level 11's survival map.</summary>
 	static void Map()
 	{
-		GameObject root = Go("Survival", null, false);
-		map = root.AddComponent<SurvivalController>();
-		map.SurvivalUI = Go("Survival Map", root);
-		GameObject cs = Go("Character Select", root, false);
-		select = cs.AddComponent<CharacterSelectController>();
-		foreach (string side in new[] { "P1", "P2" })
-			foreach (string f in new[] { "Name", "Health", "Level", "Attack", "Defense", "Break" })
-				typeof(CharacterSelectController).GetField(side + f).SetValue(select, Label(side + f, cs));
-		map.CharacterSelectUI = cs;
-		map.ReadyGO = Go("Ready", root, false);
-		btn = new Dictionary<string, GameObject>();
-		for (int i = 0; i < 5; i++) {
-			foreach (SurvivalNodeTypes type in new[] { SurvivalNodeTypes.Enemy, SurvivalNodeTypes.Reward }) {
-				GameObject n = Go(type + " " + i, map.SurvivalUI, false);
-				SurvivalNodeController node = n.AddComponent<SurvivalNodeController>();
-				node.nodeType = type;
-				node.nodeIndex = i;
-				node.Count = Label("Count", n);
-				if (type == SurvivalNodeTypes.Reward) node.Count.gameObject.AddComponent<TweenScale>().enabled = false;
-				node.Lock = Go("Lock", n);
-				node.Check = Go("Check", n);
-				btn[n.name] = Button(n, n, type == SurvivalNodeTypes.Enemy ? "OnEnter" : "OnGetReward");
-				n.SetActive(true);
-			}
-		}
-		btn["USA"] = Button(Go("USA Mech", cs), cs, "OnSelect", 0);
-		btn["Russia"] = Button(Go("Russia Mech", cs), cs, "OnSelect", 1);
-		btn["Ready"] = Button(Go("Ready Button", cs), root, "OnReadyGo");
-		btn["Go"] = Button(Go("Go", map.ReadyGO), root, "OnCharacterGo");
-		root.SetActive(true);
+		map = Scenes.SurvivalMap();
 		Host.Frame();
 	}
+
+	/// <summary>A button of the map by its path: "Survival Map/Enemy 0", "Character Select/USA Mech", "Ready Go/Go".</summary>
+	static GameObject Btn(string path) { return map.transform.Find(path).gameObject; }
 
 	static List<string> log;
 
@@ -91,14 +57,14 @@ public class SurvivalTests
 	/// <summary>Node 0 entered, USA Mech picked, Ready, Go: the first battle level is loaded.</summary>
 	static void Enter()
 	{
-		Host.Tap(btn["Enemy 0"]);
+		Host.Tap(Btn("Survival Map/Enemy 0"));
 		Settle();
 		Assert.True(map.CharacterSelectUI.activeSelf);
-		Host.Tap(btn["USA"]);
-		Host.Tap(btn["Ready"]);
+		Host.Tap(Btn("Character Select/USA Mech"));
+		Host.Tap(Btn("Character Select/Ready"));
 		Settle();
 		Assert.True(map.ReadyGO.activeSelf);
-		Host.Tap(btn["Go"]);
+		Host.Tap(Btn("Ready Go/Go"));
 		Settle();
 		Assert.Equal(3, Application.loadedLevel);
 	}
@@ -117,8 +83,8 @@ public class SurvivalTests
 		Assert.True(Host.RunUntil(() => Application.loadedLevel == 11 && !Game.Manager.isLoading && !Game.Manager.isFading, 30f));
 	}
 
-	static SurvivalNodeController Node(string name) { return btn[name].GetComponent<SurvivalNodeController>(); }
-	static bool Shown(string name, string mark) { return btn[name].transform.Find(mark).gameObject.activeSelf; }
+	static SurvivalNodeController Node(string name) { return Btn("Survival Map/" + name).GetComponent<SurvivalNodeController>(); }
+	static bool Shown(string name, string mark) { return Btn("Survival Map/" + name + "/" + mark).activeSelf; }
 
 	[Fact]
 	public void NodeFoughtThroughItsEnemiesThenRewardClaimed()
@@ -154,7 +120,7 @@ public class SurvivalTests
 			Map();
 			Assert.True(Shown("Enemy 0", "Check") && !Shown("Enemy 1", "Lock") && !Shown("Reward 0", "Lock"));
 			int coins = Game.Coins;
-			Host.Tap(btn["Reward 0"]);
+			Host.Tap(Btn("Survival Map/Reward 0"));
 			Assert.Equal(coins + 100, Game.Coins);
 			Assert.True(Shown("Reward 0", "Check"));
 			Assert.DoesNotContain(log, l => l.Contains("Exception"));
@@ -170,7 +136,7 @@ public class SurvivalTests
 			Assert.True(Shown("Enemy 0", "Check") && !Shown("Enemy 1", "Lock") && Shown("Reward 0", "Check"));
 			Assert.True(Survival.Manager.Nodes[0].Finished && Survival.Manager.Rewards[0].Finished && !Survival.Manager.Rewards[1].Unlocked);
 			Assert.Equal(coins + 100, Game.Coins);
-			Host.Tap(btn["Reward 0"]);
+			Host.Tap(Btn("Survival Map/Reward 0"));
 			Assert.Equal(coins + 100, Game.Coins);
 		} finally {
 			Host.PrefsFile = null;
@@ -215,12 +181,12 @@ public class SurvivalTests
 	public void LossMidNodeGoesToThePanelAndBackToTheMap()
 	{
 		Start("Russia Mech");
-		Host.Tap(btn["Enemy 0"]);
+		Host.Tap(Btn("Survival Map/Enemy 0"));
 		Settle();
 		// The player's own fighter is skipped: Russia Mech picked, Japan Mech faced.
-		Host.Tap(btn["Russia"]);
+		Host.Tap(Btn("Character Select/Russia Mech"));
 		Assert.Equal("Japan Mech", Game.Manager.P2.Name);
-		Host.Tap(btn["Ready"]);
+		Host.Tap(Btn("Character Select/Ready"));
 		Settle();
 		Escape();
 		Assert.True(map.CharacterSelectUI.activeSelf && !map.ReadyGO.activeSelf);
@@ -254,10 +220,10 @@ public class SurvivalTests
 		World.Load(11);
 		Map();
 		Assert.True(Shown("Reward 0", "Lock") && !Shown("Reward 1", "Lock") && Shown("Reward 2", "Lock"));
-		Host.Tap(btn["Reward 0"]);
+		Host.Tap(Btn("Survival Map/Reward 0"));
 		Assert.Equal(0, Game.Coins);
-		Host.Tap(btn["Reward 1"]);
-		Host.Tap(btn["Reward 1"]);
+		Host.Tap(Btn("Survival Map/Reward 1"));
+		Host.Tap(Btn("Survival Map/Reward 1"));
 		Assert.Equal(150, Game.Coins);
 		Survival.Manager.ProcessReward(1);
 		Assert.Equal(150, Game.Coins);

@@ -8,7 +8,7 @@ public class TutorialTests
 	static List<string> log;
 
 	/// <summary>The first story battle as its node sets it (USA Mech 1 against Alien Brute 1), reached through
-	/// the dialogue's TutorialState end action, with the tutorial as the scene holds it.</summary>
+	/// the dialogue's TutorialState end action, to level 2 and its tutorial.</summary>
 	static TutorialController Start()
 	{
 		World.Fresh();
@@ -23,50 +23,13 @@ public class TutorialTests
 		Game.BattleArena = Arena.Manager.GetArena(node.LocationIndex);
 		Campaign.CurrentMission = Campaign.Manager.Missions[0];
 		Campaign.CurrentNode = node;
-		GameObject d = Scenes.Blank("Dialogue", null, null, false);
-		DialogueController dc = d.AddComponent<DialogueController>();
-		dc.endActions = new[] { new DialogueAction { Action = EndActions.TutorialState, Parameter = 2 } };
-		dc.OnSkip();
+		// Mission 1's start dialogue, skipped.
+		Game.DialogueState = DialogueStates.Mission1Start;
+		Scenes.Dialogue(null).OnSkip();
 		Assert.Equal(TutorialStates.Tutorial2, Game.TutorialState);
-		tc = null;
-		Host.LevelLoaded += Tutorial;
 		Assert.True(Host.RunUntil(() => Application.loadedLevel == 2 && !game.isLoading && !game.isFading, 30f));
-		Host.LevelLoaded -= Tutorial;
 		Assert.Equal(TutorialStates.Tutorial0, Game.TutorialState);
-		return tc;
-	}
-
-	static TutorialController tc;
-
-	/// <summary>Level 2's tutorial as the scene holds it: blank panels, a screen button, the battle HUD's buttons.</summary>
-	static void Tutorial(int level)
-	{
-		BattleController bc = BattleController.Manager;
-		Transform hud = bc.transform.Find("Life Bars");
-		GameObject t = Scenes.Blank("Tutorial", null, null, false);
-		tc = t.AddComponent<TutorialController>();
-		tc.Panels = new GameObject[28];
-		for (int i = 0; i < 28; i++) tc.Panels[i] = Scenes.Blank("Panel " + i, t);
-		GameObject screen = Scenes.Blank("Tutorial Screen", t);
-		tc.ScreenTap = screen.AddComponent<BoxCollider>();
-		screen.AddComponent<UIButtonEvent>().targets = new[] { new TargetObject { target = t, functionName = "OnNextPress" } };
-		tc.BtnAttack = Col(hud, "Actions/Category Menu/Attack Button");
-		tc.BtnDefend = Col(hud, "Actions/Category Menu/Defend Button");
-		tc.BtnThrow = Col(hud, "Actions/Category Menu/Throw Button");
-		tc.BtnSpecial = Col(hud, "Special Button");
-		tc.Actions = Col(hud, "Actions/Category");
-		tc.actions = new[] { Col(hud, "Actions/Attack Menu/Normal Attack"), Col(hud, "Actions/Attack Menu/Fast Attack"),
-			Col(hud, "Actions/Attack Menu/Charge Attack"), Col(hud, "Actions/Break Menu/Normal Break"),
-			Col(hud, "Actions/Break Menu/Damage Break"), Col(hud, "Actions/Break Menu/Health Break"),
-			Col(hud, "Actions/Defense Menu/Block"), Col(hud, "Actions/Defense Menu/Taunt"), Col(hud, "Actions/Defense Menu/Counter") };
-		tc.pause = Col(hud, "Pause Button");
-		tc.BattleControls = bc;
-		t.SetActive(true);
-	}
-
-	static BoxCollider Col(Transform hud, string path)
-	{
-		return hud.Find(path).GetComponent<BoxCollider>();
+		return (TutorialController)Object.FindObjectOfType(typeof(TutorialController));
 	}
 
 	/// <summary>A player's tap reaches only an enabled collider.</summary>

@@ -17,7 +17,7 @@ static class World
 		Host.DeviceModel = "PC";
 		Host.InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		Scenes.Attach();
-		Scenes.Menus = false;
+		Scenes.Screens = false;
 		UnityEngine.Random.seed = 1;
 		BattleController.battleRandom = new System.Random(100);
 		Game.Mode = GameModes.Arcade;
