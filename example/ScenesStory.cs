@@ -65,7 +65,7 @@ public static partial class Scenes
 		d.sprRightAvatar = Add<UISprite>("Right Avatar", root);
 		d.txtName = Label("Speaker", root);
 		d.txtDialogue = Label("Line", root);
-		d.entries = new List<DialogueEntry> { new DialogueEntry { leftImage = "", rightImage = "", avatarName = "", dialogueText = "" } };
+		d.entries = new List<DialogueEntry> { new DialogueEntry { avatarName = "", dialogueText = "" } };
 		d.endActions = Game.DialogueState == DialogueStates.Mission1Start
 			? new[] { new DialogueAction { Action = EndActions.TutorialState, Parameter = 2 } }
 			: new[] { new DialogueAction { Action = EndActions.DialogueState, Parameter = (int)DialogueStates.None } };
