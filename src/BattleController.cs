@@ -548,7 +548,7 @@ public class BattleController : MonoBehaviour
 
             BluetoothPlayer.Manager.OnEnemyReady();
         }
-        else
+        else if (PlayerReady && EnemyReady)
         {
             BattleText.text = RoundText + " 1";
             SmallText.text = string.Empty;
@@ -990,7 +990,7 @@ public class BattleController : MonoBehaviour
                     Game.Manager.P2Health = Game.Manager.P2.ReviveHealth;
                     Game.Manager.P2.ReviveHealth = 0;
                     P2Animator.PlayGroup(AnimGroup.Charge);
-                    BattleState = BattleStates.Action;
+                    BattleState = BattleStates.EndTurn;
                 }
                 else
                 {
@@ -2933,8 +2933,8 @@ public class BattleController : MonoBehaviour
     public System.Collections.IEnumerator OnStateEnd()
     {
         if(BattleState == BattleStates.Start){
-            // yield return false does not stop the coroutine, so execution continues below it.
-            if (!PlayerReady || !EnemyReady)
+            // Waits a frame at a time until both sides are ready.
+            while (!PlayerReady || !EnemyReady)
             {
                 yield return false;
             }

@@ -145,6 +145,24 @@ public class BluetoothPlayer : MonoBehaviour
         }
 	}
 
+	// The plugin's events are static, so a destroyed player must leave them.
+	void OnDestroy()
+	{
+		BluetoothMultiplayerAndroidManager.onBluetoothListeningStartedEvent -= onBluetoothListeningStarted;
+		BluetoothMultiplayerAndroidManager.onBluetoothListeningCanceledEvent -= onBluetoothListeningCanceled;
+		BluetoothMultiplayerAndroidManager.onBluetoothAdapterEnabledEvent  -= onBluetoothAdapterEnabled;
+		BluetoothMultiplayerAndroidManager.onBluetoothAdapterEnableFailedEvent  -= onBluetoothAdapterEnableFailed;
+		BluetoothMultiplayerAndroidManager.onBluetoothAdapterDisabledEvent  -= onBluetoothAdapterDisabled;
+		
+		BluetoothMultiplayerAndroidManager.onBluetoothConnectedToServerEvent -= onBluetoothConnectedToServer;
+		BluetoothMultiplayerAndroidManager.onBluetoothConnectToServerFailedEvent -= onBluetoothConnectToServerFailed;
+		BluetoothMultiplayerAndroidManager.onBluetoothDisconnectedFromServerEvent -= onBluetoothDisconnectedFromServer;
+		
+		BluetoothMultiplayerAndroidManager.onBluetoothClientConnectedEvent -= onBluetoothClientConnected;
+		BluetoothMultiplayerAndroidManager.onBluetoothClientDisconnectedEvent -= onBluetoothClientDisconnected;
+	
+		BluetoothMultiplayerAndroidManager.onBluetoothDevicePickedEvent -= onBluetoothDevicePicked;
+	}
 	
     void Update()
     {

@@ -182,8 +182,9 @@ public class CameraController : MonoBehaviour {
 		
 		if(!Game.isCameraReady) {
 			// Restart by name only works if the coroutine was first started by its string name.
-			StopCoroutine("SetupCamera");
+			// Stopping by name also ends this pass, so it comes after the wait.
 			yield return new WaitForEndOfFrame();
+			StopCoroutine("SetupCamera");
 			StartCoroutine("SetupCamera");
 			yield return false;
 			
@@ -447,9 +448,9 @@ public class CameraController : MonoBehaviour {
 		
 		yield return new WaitForSeconds(3f);
 
-		// looping coroutine
-		StopCoroutine("OpenIntermission");
+		// looping coroutine: stopping by name also ends this pass, so it comes after the wait
 		yield return new WaitForEndOfFrame();
+		StopCoroutine("OpenIntermission");
 		StartCoroutine("OpenIntermission");
 	}
 	

@@ -67,6 +67,11 @@ public class CameraOverride : MonoBehaviour {
 	/// CloseOverrideCam later hides.
 	/// </summary>
 	public void OverrideCamera(int i) {
+		// Closing first hides the backdrop of the old currentID before currentID is replaced, and
+		// gives back the main camera before it is turned off below.
+		if (currentCam != null) {
+			CloseOverrideCam();
+		}
         if (camControl != null) {
             camControl.SelectedCamera.camera.enabled = false;
             storedCam = camControl.SelectedCamera;
@@ -74,10 +79,6 @@ public class CameraOverride : MonoBehaviour {
         else if (storedCam != null)
             storedCam.enabled = false;
 
-		// Closing first hides the backdrop of the old currentID before currentID is replaced.
-		if (currentCam != null) {
-			CloseOverrideCam();
-		}
 		currentCam = cameraOverrides[i];
 		currentCam.gameObject.SetActive(true);
         currentID = i;

@@ -160,8 +160,8 @@ public class CharacterSelectController : MonoBehaviour {
 			go2 = (GameObject)Instantiate(o, P2SlideIn.transform.position, P2SlideIn.transform.localRotation);
 		if(go2) {
 			go2.name = P2.Name;
-			// Plays P1's voice clip, not P2's, and only when P2's avatar loaded.
-			Audio.Manager.PlaySound((AudioClip)Resources.Load("Audio/" + P1.Name, typeof(AudioClip)));
+			// Plays P2's voice clip, only when P2's avatar loaded.
+			Audio.Manager.PlaySound((AudioClip)Resources.Load("Audio/" + P2.Name, typeof(AudioClip)));
 			go2.transform.parent = P2SlideIn.transform;
 			go2.transform.localScale = new Vector3(1,1,1);
 			if(P2Fade != null)

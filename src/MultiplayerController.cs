@@ -220,6 +220,7 @@ public class MultiplayerController : MonoBehaviour {
 		BluetoothPlayer.Manager.SelectionModeUI.SetActive(false);
 		BluetoothPlayer.Manager.mLoadingPanel.SetActive(false);
 		BackFunction = OnBack;
+		isRemoteDone = false;
 	}
 	
 	public void OnCharacterGo()

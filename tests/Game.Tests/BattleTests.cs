@@ -207,6 +207,9 @@ public class BattleTests
 		Assert.True(Host.RunUntil(() => game.P2Health > 0f, 5f));
 		Assert.Equal(30f, game.P2Health);
 		Assert.Equal(0f, game.P2.ReviveHealth);
+		// The turn ends there: the knockout move is not played again.
+		Assert.True(Host.RunUntil(() => bc.BattleState == BattleStates.Select, 10f));
+		Assert.Equal(30f, game.P2Health);
 
 		// P1 blocking at 1 HP is thrown down, gets up at its revive health and goes on to the next round.
 		game.P1Health = 1f;

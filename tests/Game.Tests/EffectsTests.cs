@@ -149,9 +149,11 @@ public class EffectsTests
 		Assert.Equal(330f, cams[1].transform.localEulerAngles.y, 3);
 		Assert.Equal(-1f, follow.offset.x);
 
+		over.OverrideCamera(0);
 		over.OverrideCamera(1);
 		over.BlurBG();
 		Assert.False(main.enabled);
+		Assert.False(cams[0].gameObject.activeSelf);
 		Assert.True(cams[1].gameObject.activeSelf);
 		Host.RunSeconds(1.2f);
 		Assert.Equal(1f, ((TweenValue)special.background[1]).Value);

@@ -199,5 +199,18 @@ public class MultiplayerTests
 		Tap("Ready");
 		Host.RunSeconds(1f);
 		Assert.False(mc.StageSelectUI.activeSelf);
+
+		// The other side was ready too, then backs out to scanning; once connected again, a fresh
+		// ready is needed.
+		mc.RemoteReady();
+		mc.RemoteBack();
+		Game.isConnected = false;
+		Assert.True(Host.RunUntil(() => mc.ScanUI.activeSelf && Settled(), 10f));
+		Game.isConnected = true;
+		Assert.True(Host.RunUntil(() => mc.CharSelectUI.activeSelf && Settled(), 10f));
+		Tap("Ready");
+		Host.RunSeconds(1f);
+		Assert.False(mc.StageSelectUI.activeSelf);
+		Assert.True(mc.loadingImage.activeSelf);
 	}
 }

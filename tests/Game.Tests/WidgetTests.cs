@@ -74,6 +74,10 @@ public class WidgetTests
 		Assert.True(Host.RunUntil(() => cc.P1IntroCam != null && cc.P1IntroCam.enabled, 4f));
 		Assert.True(cc.isCamSetup);
 		Assert.False(main.enabled);
+		// The intermission goes on round: P2's intro, the main camera, P1's intro again.
+		Assert.True(Host.RunUntil(() => cc.P2IntroCam.enabled, 4f));
+		Assert.True(Host.RunUntil(() => main.enabled, 4f));
+		Assert.True(Host.RunUntil(() => cc.P1IntroCam.enabled, 4f));
 
 		cc.OnCamera(1, 1);
 		Camera attack = cc.SelectedCamera;

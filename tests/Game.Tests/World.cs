@@ -2,13 +2,15 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Each test starts from a fresh stand-in world: no objects, prefs in memory, the game's statics back
-/// to their start values, and the scene objects of each loaded level put in as the example does.
+/// Each test starts from a fresh stand-in world: the last one quit (its scripts destroyed), no objects,
+/// prefs in memory, the game's statics back to their start values, and the scene objects of each
+/// loaded level put in as the example does.
 /// </summary>
 static class World
 {
 	public static void Fresh()
 	{
+		Host.Quit();
 		Host.Reset();
 		Host.PrefsFile = null;
 		Host.Reset();
