@@ -41,6 +41,7 @@ public class ArcadeLevelGenerator : MonoBehaviour
 	 pos.Set(gridParent.transform.localPosition.x,
 		    138.5f,
 		    gridParent.transform.localPosition.z);
+	    gridParent.transform.localPosition = pos;
     }
     void OnDisable()
     {

@@ -84,9 +84,9 @@ public class Arena : MonoBehaviour
 		int[] vals = new int[arenas.Length];
 		
 		vals = ArrayPrefs.GetIntArray("Arenas");
-		// Flags are matched by index, so reordering arenas shifts unlocks. The saved array must be
-		// at least as long as arenas.
-		for ( int i = 0; i < arenas.Length; i++)
+		// Flags are matched by index, so reordering arenas shifts unlocks. Arenas past the end of
+		// the saved array keep their defaults.
+		for ( int i = 0; i < arenas.Length && i < vals.Length; i++)
 		{
 			arenas[i].Unlocked = (vals[i]==1)?true:false;
 		}

@@ -44,6 +44,7 @@ public class CampaignMission : MonoBehaviour {
 		if(val != "Font")
 		{
 			GameObject g = Resources.Load("Fonts/" + val, typeof(GameObject)) as GameObject;
+			GoText.font = g.GetComponent<UIFont>();
 		}
 	}
 	

@@ -36,6 +36,7 @@ public class DialogueController : MonoBehaviour {
 	private float lastType;
 	private char[] charArray;
 	private int charIndex;
+	private string[] avatarKeys;
 	
 	//INITIALIZE
 	void Start ()
@@ -61,13 +62,14 @@ public class DialogueController : MonoBehaviour {
 			txtDialogue.font = f.GetComponent<UIFont>();
 		}
 		
-		// Avatar names are looked up by their own value. Lines use key + "Dialogue" + index, e.g.
-		// key "Intro" with entry 2 gives "IntroDialogue2". A result equal to the key leaves the
-		// entry unchanged.
+		// Avatar names are looked up by their first value, kept in avatarKeys. Lines use key +
+		// "Dialogue" + index, e.g. key "Intro" with entry 2 gives "IntroDialogue2". A result equal
+		// to the key leaves the entry unchanged.
+		if(avatarKeys == null) avatarKeys = entries.ConvertAll(e => e.avatarName).ToArray();
 		for(int i=0;i<entries.Count;i++) {
 			
-			string avatarName = loc.Get(entries[i].avatarName);
-			if(avatarName != entries[i].avatarName) {
+			string avatarName = loc.Get(avatarKeys[i]);
+			if(avatarName != avatarKeys[i]) {
 				entries[i].avatarName = avatarName;
 			}
 			
@@ -75,6 +77,13 @@ public class DialogueController : MonoBehaviour {
 			if(dialogueText != key+"Dialogue"+i) {
 				entries[i].dialogueText = dialogueText;
 			}
+		}
+		
+		// A line being typed in another language starts again in this one.
+		if(charArray != null && new string(charArray) != entries[entryIndex].dialogueText) {
+			charArray = entries[entryIndex].dialogueText.ToCharArray();
+			charIndex = 0;
+			txtDialogue.text = string.Empty;
 		}
 	}
 	
@@ -139,7 +148,8 @@ public class DialogueController : MonoBehaviour {
 	
 	public void OnNext()
 	{		
-		Game.Manager.PlayButton();
+		// On the last entry OnSkip plays it.
+		if (entryIndex < entries.Count - 1) Game.Manager.PlayButton();
 				
 		
 		// A tap while typing shows the full line and a second tap advances. On the last entry, one

@@ -570,6 +570,9 @@ public class Game : MonoBehaviour
 				yield return null;
 			}
 			
+			// A reload shows the special tip too, so it counts as its one load.
+			if (Campaign.Manager.Missions[2].Finished) PlayerPrefs.SetInt ("DoneMission3", 1);
+			
 			// Reloading must be cleared before FadeOut. FadeCallback uses it to decide between
 			// starting another load and ending this one.
 			Reloading = false;
@@ -605,6 +608,8 @@ public class Game : MonoBehaviour
 			if (NextLevel != 0 && NextLevel != 1 && NextLevel != 4 && NextLevel != 5 && NextLevel != 6 && NextLevel != 7 && NextLevel != 8 && NextLevel != 9 && NextLevel != 11 && Mode != GameModes.Survival)
 			{
 				yield return new WaitForSeconds (2f);
+				// OnTips showed the special tip here too, so this was its one load.
+				if (Campaign.Manager.Missions[2].Finished) PlayerPrefs.SetInt ("DoneMission3", 1);
 			}		
 			else
 			{

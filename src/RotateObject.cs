@@ -110,7 +110,8 @@ public class RotateObject : MonoBehaviour
             // Below 0.01 the spin counts as stopped.
             if (mMomentum.magnitude > 0.01f)
             {
-                Vector3 toBe = new Vector3(MyTrans.eulerAngles.x, MyTrans.eulerAngles.y + NGUIMath.SpringDampen(ref mMomentum, 9f, delta).x, MyTrans.eulerAngles.z - NGUIMath.SpringDampen(ref mMomentum, 9f, delta).y);
+                Vector2 offset = NGUIMath.SpringDampen(ref mMomentum, 9f, delta);
+                Vector3 toBe = new Vector3(MyTrans.eulerAngles.x, MyTrans.eulerAngles.y + offset.x, MyTrans.eulerAngles.z - offset.y);
                 MyTrans.eulerAngles = toBe;
             }
             else

@@ -245,6 +245,7 @@ public class ShopController : MonoBehaviour {
 		BackFunction = OnMissionsExit;
 		if(Application.loadedLevel == 7){
 			Game.Manager.PlayButton();
+			prevUI = MissionsUI;
 		}
 	}
 

@@ -40,8 +40,8 @@ public class SurvivalNodeController : MonoBehaviour {
 		switch(nodeType){
 			case SurvivalNodeTypes.Enemy:
 				locked = !Survival.Manager.Nodes[nodeIndex].Unlocked;
-				// Locked enemy nodes hide their count.
-				if(locked) Count.enabled = false;
+				// Locked enemy nodes hide their count, and show it again once unlocked.
+				Count.enabled = !locked;
 				if(Lock) Lock.SetActiveRecursively(locked);
 				if(Check) Check.SetActiveRecursively(Survival.Manager.Nodes[nodeIndex].Finished);
 				break;
@@ -64,7 +64,7 @@ public class SurvivalNodeController : MonoBehaviour {
 		if(nodeType == SurvivalNodeTypes.Reward){
 			string fontName = loc.Get("Font");
 			
-			if(Count.font.name != fontName){
+			if(fontName != "Font" && Count.font.name != fontName){
 				GameObject go = Resources.Load("Fonts/"+fontName, typeof(GameObject)) as GameObject;
 				Count.font = go.GetComponent<UIFont>();
 			}
@@ -92,7 +92,8 @@ public class SurvivalNodeController : MonoBehaviour {
 		if(!Survival.Manager.Rewards[nodeIndex].Finished ){
 			RewardTweener.Play(true);
 			Survival.Manager.ProcessReward(nodeIndex);
-			if(Check) Check.SetActiveRecursively(true);
+			// A locked reward is not paid, so it gets no check.
+			if(Check) Check.SetActiveRecursively(Survival.Manager.Rewards[nodeIndex].Finished);
 		}
 	}
 	

@@ -144,7 +144,7 @@ public class UIAnimatedButton : MonoBehaviour
 			}
 			break;
 		}
-		StopCoroutine("PlayAnim");
+		yield break;
 	}
 	public void FadeInCallback()
 	{

@@ -33,6 +33,15 @@ public class UIButtonEvent : MonoBehaviour
 
 	void OnClick () { if (trigger == Trigger.OnClick) Send(); }
 
+	void OnHover (bool isOver)
+	{
+		if ((isOver && trigger == Trigger.OnMouseOver) ||
+			(!isOver && trigger == Trigger.OnMouseOut))
+		{
+			Send();
+		}
+	}
+
 	void OnPress (bool isPressed)
 	{
 		if ((isPressed && trigger == Trigger.OnPress) ||

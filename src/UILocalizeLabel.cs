@@ -37,7 +37,8 @@ public class UILocalizeLabel : MonoBehaviour
 			string font = loc.Get("Font");
 			Debug.Log("Localized font: " + font);
 
-			if (lbl.font != null && lbl.font.name != font)
+			// Get returning the key itself means no entry, so the current font stays.
+			if (font != "Font" && lbl.font != null && lbl.font.name != font)
 			    lbl.font = (Resources.Load("Fonts/" + font) as GameObject).GetComponent<UIFont>();
 			
 			// When the lookup returns the key itself, the label text is left unchanged.

@@ -228,6 +228,16 @@ public class CampaignTests
 		Assert.True(camp.Missions[0].Nodes[0].Finished);
 		Assert.False(camp.Missions[0].Nodes[2].Unlocked);
 		Assert.False(camp.Missions[0].Finished);
+
+		// Arenas saved before more were added: those read the save, the rest keep their data.
+		List<string> errors = new List<string>();
+		Host.Log = s => { if (s.StartsWith("Exception")) errors.Add(s); };
+		ArrayPrefs.SetIntArray("Arenas", new[] { 1, 1 });
+		Arena arena = Arena.Manager;
+		Host.Frame();
+		Assert.Empty(errors);
+		Assert.True(arena.arenas[1].Unlocked);
+		Assert.False(arena.arenas[2].Unlocked);
 	}
 
 	[Fact]

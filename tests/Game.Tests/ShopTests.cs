@@ -196,6 +196,15 @@ public class ShopTests
 		Back();
 		Assert.True(categories.activeSelf);
 		Assert.Equal(7, Application.loadedLevel);
+
+		// Coins opened from the missions panel, after a visit to the aliens, fade from the missions.
+		Tap(In(categories, "Aliens"));
+		Back();
+		Tap(toMissions);
+		shop.OnCoins();
+		Host.RunUntil(() => !Game.Manager.isFading, 5f);
+		Assert.True(shop.CoinsUI.activeSelf);
+		Assert.False(shop.MissionsUI.activeSelf);
 	}
 
 	[Fact]

@@ -222,6 +222,7 @@ public class SurvivalTests
 		Assert.True(Shown("Reward 0", "Lock") && !Shown("Reward 1", "Lock") && Shown("Reward 2", "Lock"));
 		Host.Tap(Btn("Survival Map/Reward 0"));
 		Assert.Equal(0, Game.Coins);
+		Assert.False(Shown("Reward 0", "Check"));
 		Host.Tap(Btn("Survival Map/Reward 1"));
 		Host.Tap(Btn("Survival Map/Reward 1"));
 		Assert.Equal(150, Game.Coins);

@@ -214,8 +214,15 @@ public class WidgetTests
 		string dir = Path.Combine(Path.GetTempPath(), "widget-tests-" + Guid.NewGuid().ToString("N"));
 		Write(dir, "Other/English.txt", "Font = Default\nPlay = Play\n");
 		Write(dir, "Other/German.txt", "Font = Gothic\nPlay = Spielen\n");
+		Write(dir, "Other/French.txt", "Play = Jouer\nCoins = Pieces\n");
 		Write(dir, "Fonts/Default.json", "{\"name\": \"Default\", \"components\": [{\"type\": \"UIFont\"}]}");
 		Write(dir, "Fonts/Gothic.json", "{\"name\": \"Gothic\", \"components\": [{\"type\": \"UIFont\"}]}");
+		// A survival reward node, whose label shows the coins in the language.
+		Survival survival = Survival.Manager;
+		GameObject node = Scenes.Blank("Reward 0", null, null, false);
+		SurvivalNodeController reward = node.AddComponent<SurvivalNodeController>();
+		reward.nodeType = SurvivalNodeTypes.Reward;
+		reward.Count = Label("Count", "");
 		string keep = Host.ResourcesPath;
 		Host.ResourcesPath = dir;
 		try
@@ -243,6 +250,14 @@ public class WidgetTests
 			// No entry: UILocalizeLabel leaves the text, UILocalize shows the key.
 			Assert.Equal("Old", kept.text);
 			Assert.Equal("Missing", missing.text);
+
+			// A language naming no font keeps the one shown.
+			reward.Count.font = title.font;
+			node.SetActive(true);
+			Localization.instance.currentLanguage = "French";
+			Assert.Equal("Jouer", title.text);
+			Assert.Equal("Gothic", title.font.name);
+			Assert.Equal("+" + survival.Rewards[0].CoinValue + "\nPieces!", reward.Count.text);
 		}
 		finally
 		{
