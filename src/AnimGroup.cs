@@ -1,6 +1,6 @@
 /// <summary>
-/// Animation groups of a fighter. The three attacks must stay at 2, 3 and 4: the battle plays
-/// (AnimGroup)(n + 1) for normal, fast and charge attacks and picks from Attack1..Attack3.
+/// Animation groups of a fighter. The three attacks must stay in a row: the battle plays Attack1,
+/// Attack2 and Attack3 for normal, fast and charge attacks and picks at random from Attack1..Attack3.
 /// </summary>
 public enum AnimGroup
 {

@@ -1028,21 +1028,18 @@ public class BattleController : MonoBehaviour
                 // kind, and no experience is granted.
                 switch(Game.BonusState){
                 case ActionStates.P1Attack:
-                    int rnd = 1;
-                    CameraController.Manager.OnCamera( rnd , 1 );
-                    P1Animator.PlayGroup((AnimGroup)(rnd + 1));
+                    CameraController.Manager.OnCamera( 1 , 1 );
+                    P1Animator.PlayGroup(AnimGroup.Attack1);
                     Game.P2DamageTaken = Game.Manager.P1.Attack;
                     break;
                 case ActionStates.P1FastAttack:
-                    int rnd2 = 2;
-                    CameraController.Manager.OnCamera( rnd2 , 1 );
-                    P1Animator.PlayGroup((AnimGroup)(rnd2 + 1));
+                    CameraController.Manager.OnCamera( 2 , 1 );
+                    P1Animator.PlayGroup(AnimGroup.Attack2);
                     Game.P2DamageTaken = Game.Manager.P1.Attack;
                     break;
                 case ActionStates.P1ChargeAttack:
-                    int rnd3 = 3;
-                    CameraController.Manager.OnCamera( rnd3 , 1 );
-                    P1Animator.PlayGroup((AnimGroup)(rnd3 + 1));
+                    CameraController.Manager.OnCamera( 3 , 1 );
+                    P1Animator.PlayGroup(AnimGroup.Attack3);
                     Game.P2DamageTaken = Game.Manager.P1.Attack;
                     break;
                 case ActionStates.P2Attack:
@@ -1082,19 +1079,16 @@ public class BattleController : MonoBehaviour
                     P2Animator.PlayGroup(AnimGroup.Idle);
                     break;
                 case ActionStates.P2Attack:
-                    int rnd = 1;
-                    CameraController.Manager.OnCamera( rnd , 2 );
-                    P2Animator.PlayGroup((AnimGroup)(rnd + 1));
+                    CameraController.Manager.OnCamera( 1 , 2 );
+                    P2Animator.PlayGroup(AnimGroup.Attack1);
                     break;
                 case ActionStates.P2FastAttack:
-                    int rnd2 = 2;
-                    CameraController.Manager.OnCamera( rnd2 , 2 );
-                    P2Animator.PlayGroup((AnimGroup)(rnd2 + 1));
+                    CameraController.Manager.OnCamera( 2 , 2 );
+                    P2Animator.PlayGroup(AnimGroup.Attack2);
                     break;
                 case ActionStates.P2ChargeAttack:
-                    int rnd3 = 3;
-                    CameraController.Manager.OnCamera( rnd3 , 2 );
-                    P2Animator.PlayGroup((AnimGroup)(rnd3 + 1));
+                    CameraController.Manager.OnCamera( 3 , 2 );
+                    P2Animator.PlayGroup(AnimGroup.Attack3);
                     break;
                 case ActionStates.P1Defend:
                     P2Animator.PlayGroup(AnimGroup.Attack1);
@@ -1231,23 +1225,20 @@ public class BattleController : MonoBehaviour
 
                 switch(Game.ActionState[ActionStateIndex]){
                 case ActionStates.P1Attack:
-                    int rnd = 1;
-                    CameraController.Manager.OnCamera( rnd , 1 );
-                    P1Animator.PlayGroup((AnimGroup)(rnd + 1));
+                    CameraController.Manager.OnCamera( 1 , 1 );
+                    P1Animator.PlayGroup(AnimGroup.Attack1);
                     Game.P2DamageTaken = Game.Manager.P1.Attack;
                     Game.AttackExpGain += ExpGain;
                     break;
                 case ActionStates.P1FastAttack:
-                    int rnd2 = 2;
-                    CameraController.Manager.OnCamera( rnd2 , 1 );
-                    P1Animator.PlayGroup((AnimGroup)(rnd2 + 1));
+                    CameraController.Manager.OnCamera( 2 , 1 );
+                    P1Animator.PlayGroup(AnimGroup.Attack2);
                     Game.P2DamageTaken = Game.Manager.P1.Attack;
                     Game.AttackExpGain += ExpGain;
                     break;
                 case ActionStates.P1ChargeAttack:
-                    int rnd3 = 3;
-                    CameraController.Manager.OnCamera( rnd3 , 1 );
-                    P1Animator.PlayGroup((AnimGroup)(rnd3 + 1));
+                    CameraController.Manager.OnCamera( 3 , 1 );
+                    P1Animator.PlayGroup(AnimGroup.Attack3);
                     Game.P2DamageTaken = Game.Manager.P1.Attack;
                     Game.AttackExpGain += ExpGain;
                     break;
@@ -1362,19 +1353,16 @@ public class BattleController : MonoBehaviour
                     P2Animator.PlayGroup(AnimGroup.Idle);
                     break;
                 case ActionStates.P2Attack:
-                    int rnd = 1;
-                    CameraController.Manager.OnCamera( rnd , 2 );
-                    P2Animator.PlayGroup((AnimGroup)(rnd + 1));
+                    CameraController.Manager.OnCamera( 1 , 2 );
+                    P2Animator.PlayGroup(AnimGroup.Attack1);
                     break;
                 case ActionStates.P2FastAttack:
-                    int rnd2 = 2;
-                    CameraController.Manager.OnCamera( rnd2 , 2 );
-                    P2Animator.PlayGroup((AnimGroup)(rnd2 + 1));
+                    CameraController.Manager.OnCamera( 2 , 2 );
+                    P2Animator.PlayGroup(AnimGroup.Attack2);
                     break;
                 case ActionStates.P2ChargeAttack:
-                    int rnd3 = 3;
-                    CameraController.Manager.OnCamera( rnd3 , 2 );
-                    P2Animator.PlayGroup((AnimGroup)(rnd3 + 1));
+                    CameraController.Manager.OnCamera( 3 , 2 );
+                    P2Animator.PlayGroup(AnimGroup.Attack3);
                     break;
                 case ActionStates.P2Defend:
                     P2Animator.PlayGroup(AnimGroup.Block);
@@ -1490,23 +1478,20 @@ public class BattleController : MonoBehaviour
 
                 switch(Game.CounterState[ActionStateIndex]){
                 case ActionStates.P1Attack:
-                    int rnd = 1;
-                    CameraController.Manager.OnCamera( rnd , 1 );
-                    P1Animator.PlayGroup((AnimGroup)(rnd + 1));
+                    CameraController.Manager.OnCamera( 1 , 1 );
+                    P1Animator.PlayGroup(AnimGroup.Attack1);
                     Game.P2DamageTaken = Game.Manager.P1.Attack;
                     Game.AttackExpGain += ExpGain;
                     break;
                 case ActionStates.P1FastAttack:
-                    int rnd2 = 2;
-                    CameraController.Manager.OnCamera( rnd2 , 1 );
-                    P1Animator.PlayGroup((AnimGroup)(rnd2 + 1));
+                    CameraController.Manager.OnCamera( 2 , 1 );
+                    P1Animator.PlayGroup(AnimGroup.Attack2);
                     Game.P2DamageTaken = Game.Manager.P1.Attack;
                     Game.AttackExpGain += ExpGain;
                     break;
                 case ActionStates.P1ChargeAttack:
-                    int rnd3 = 3;
-                    CameraController.Manager.OnCamera( rnd3 , 1 );
-                    P1Animator.PlayGroup((AnimGroup)(rnd3 + 1));
+                    CameraController.Manager.OnCamera( 3 , 1 );
+                    P1Animator.PlayGroup(AnimGroup.Attack3);
                     Game.P2DamageTaken = Game.Manager.P1.Attack;
                     Game.AttackExpGain += ExpGain;
                     break;
@@ -1609,19 +1594,16 @@ public class BattleController : MonoBehaviour
                     P2Animator.PlayGroup(AnimGroup.Idle);
                     break;
                 case ActionStates.P2Attack:
-                    int rnd = 1;
-                    CameraController.Manager.OnCamera( rnd , 2 );
-                    P2Animator.PlayGroup((AnimGroup)(rnd + 1));
+                    CameraController.Manager.OnCamera( 1 , 2 );
+                    P2Animator.PlayGroup(AnimGroup.Attack1);
                     break;
                 case ActionStates.P2FastAttack:
-                    int rnd2 = 2;
-                    CameraController.Manager.OnCamera( rnd2 , 2 );
-                    P2Animator.PlayGroup((AnimGroup)(rnd2 + 1));
+                    CameraController.Manager.OnCamera( 2 , 2 );
+                    P2Animator.PlayGroup(AnimGroup.Attack2);
                     break;
                 case ActionStates.P2ChargeAttack:
-                    int rnd3 = 3;
-                    CameraController.Manager.OnCamera( rnd3 , 2 );
-                    P2Animator.PlayGroup((AnimGroup)(rnd3 + 1));
+                    CameraController.Manager.OnCamera( 3 , 2 );
+                    P2Animator.PlayGroup(AnimGroup.Attack3);
                     break;
                 case ActionStates.P2Defend:
                     P2Animator.PlayGroup(AnimGroup.Block);
