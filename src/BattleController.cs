@@ -247,18 +247,18 @@ public class BattleController : MonoBehaviour
 
         // The handler is removed in OnDisable, so the Cinematic manager does not keep this object
         // alive.
-        Cinematic.Manager.OnStateChange += OnCinemtaticUpdate;
+        Cinematic.Manager.OnStateChange += OnCinematicUpdate;
     }
 
     void OnDisable()
     {
         if( Cinematic.Manager )
         {
-            Cinematic.Manager.OnStateChange -= OnCinemtaticUpdate;
+            Cinematic.Manager.OnStateChange -= OnCinematicUpdate;
         }
     }
 
-    void OnCinemtaticUpdate( CinematicState cstate )
+    void OnCinematicUpdate( CinematicState cstate )
     {
         if( cstate == CinematicState.Start )
         {

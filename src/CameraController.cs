@@ -465,10 +465,10 @@ public class CameraController : MonoBehaviour {
 		P2IntroCam.enabled = false;
 	}
 	
-	public void CameraShake(float intesity) {
+	public void CameraShake(float intensity) {
 		// The active camera receives "Shake" only if a component on it handles that message, and
 		// it is silently ignored otherwise.
-		SelectedCamera.SendMessage("Shake", intesity,SendMessageOptions.DontRequireReceiver);
+		SelectedCamera.SendMessage("Shake", intensity,SendMessageOptions.DontRequireReceiver);
 	}
 	#endregion
 }

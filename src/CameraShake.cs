@@ -74,8 +74,8 @@ public class CameraShake : MonoBehaviour {
         }
     }
 
-    public void Shake(float intesity) {
-        shakeIntensity = intesity;
+    public void Shake(float intensity) {
+        shakeIntensity = intensity;
         shakeDecay = 0.001f;
     }
 }
