@@ -381,10 +381,10 @@ public class BattleController : MonoBehaviour
         P1Camera 				= (GameObject)Instantiate(P1Camera, P1Camera.transform.position, P1Camera.transform.rotation );
         P1Camera.transform.parent = P1.transform;
 
-        ToggleObject t1t2 = P1.GetComponent<ToggleObject> (); if (t1t2)     t1t2.SetHitTag ("P1");
+        ToggleObject p1Toggle = P1.GetComponent<ToggleObject> (); if (p1Toggle)     p1Toggle.SetHitTag ("P1");
         P1.tag 				= "P1";
 
-        HitReaction t2h2	= P1.GetComponent<HitReaction>(); if(t2h2)		t2h2.hitTag = "P2";
+        HitReaction p1Reaction	= P1.GetComponent<HitReaction>(); if(p1Reaction)		p1Reaction.hitTag = "P2";
 
         P1Animator		= P1.GetComponent<AnimationController>();
 
@@ -406,7 +406,6 @@ public class BattleController : MonoBehaviour
             P2Name.text		= P2LocName;
 
         P2Portrait.spriteName = Game.Manager.P2.Name + " Hex";
-        String P2n 				= Game.Manager.P2.Name;
         GameObject P2Character 	= (GameObject) Resources.Load("Characters/" + Game.Manager.P2.Name , typeof(GameObject));
         P2 						= (GameObject)Instantiate(P2Character, P2Start.position, P2Start.rotation );
         Quaternion prot			= P2.transform.rotation;
@@ -434,10 +433,10 @@ public class BattleController : MonoBehaviour
         P2Camera 				= (GameObject)Instantiate(P2Camera, P2Camera.transform.position, P2Camera.transform.rotation );
         P2Camera.transform.parent = P2.transform;
 
-        ToggleObject t2t1 = P2.GetComponent<ToggleObject> (); if(t2t1){		t2t1.Disable();	t2t1.SetHitTag ("P2"); 	}
+        ToggleObject p2Toggle = P2.GetComponent<ToggleObject> (); if(p2Toggle){		p2Toggle.Disable();	p2Toggle.SetHitTag ("P2"); 	}
         P2.tag 				= "P2";
 
-        HitReaction t1h1	= P2.GetComponent<HitReaction>(); if(t1h1)		t1h1.hitTag = "P1";
+        HitReaction p2Reaction	= P2.GetComponent<HitReaction>(); if(p2Reaction)		p2Reaction.hitTag = "P1";
 
         P2Animator		= P2.GetComponent<AnimationController>();
 
@@ -817,7 +816,7 @@ public class BattleController : MonoBehaviour
                     }
                     else
                     {
-                        specialCounter += (Time.deltaTime * 1);
+                        specialCounter += Time.deltaTime;
                     }
                 }
             }

@@ -73,7 +73,7 @@ public class CameraOverride : MonoBehaviour {
 			CloseOverrideCam();
 		}
         if (camControl != null) {
-            camControl.SelectedCamera.camera.enabled = false;
+            camControl.SelectedCamera.enabled = false;
             storedCam = camControl.SelectedCamera;
         }
         else if (storedCam != null)
@@ -93,7 +93,7 @@ public class CameraOverride : MonoBehaviour {
     /// </summary>
     public void OnCamera(int i) {
         if (camControl != null) {
-            camControl.SelectedCamera.camera.enabled = false;
+            camControl.SelectedCamera.enabled = false;
             storedCam = camControl.SelectedCamera;
         }
         else if (storedCam != null)

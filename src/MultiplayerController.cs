@@ -267,8 +267,7 @@ public class MultiplayerController : MonoBehaviour {
 			loadingImage2.SetActive(true);
 		}
 		
-		CharacterSelectController a = CharSelectUI.GetComponent<CharacterSelectController>();
-		a.isReady = true;
+		CharSelectUI.GetComponent<CharacterSelectController>().isReady = true;
 	}
 	
 	public void OnReadyGo()
@@ -307,8 +306,7 @@ public class MultiplayerController : MonoBehaviour {
 	/// </summary>
 	public void OnStageBack()
 	{
-		CharacterSelectController a = CharSelectUI.GetComponent<CharacterSelectController>();
-		a.isReady = true;
+		CharSelectUI.GetComponent<CharacterSelectController>().isReady = true;
 		
 		if (CharacterGoText) {
 			CharacterGoText.text = ReadyText;
@@ -339,8 +337,7 @@ public class MultiplayerController : MonoBehaviour {
 	/// </summary>
 	public void RemoteStageBack()
 	{
-		CharacterSelectController a = CharSelectUI.GetComponent<CharacterSelectController>();
-		a.isReady = true;
+		CharSelectUI.GetComponent<CharacterSelectController>().isReady = true;
 		isRemoteDone = false;
 		
 		if (CharacterGoText) {

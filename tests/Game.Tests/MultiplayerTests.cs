@@ -165,7 +165,7 @@ public class MultiplayerTests
 		Assert.Equal(2, Game.P2Index);
 		Assert.Equal("Japan Mech", Game.Manager.P2.Name);
 		Assert.Equal(3, Game.Manager.P2.Level);
-		Assert.Equal(new[] { 150f, 7f, 8f, 9f }, new[] { (float)Game.Manager.P2.Health, Game.Manager.P2.Attack, Game.Manager.P2.Defense, Game.Manager.P2.Throw });
+		Assert.Equal(new[] { 150f, 7f, 8f, 9f }, new[] { Game.Manager.P2.Health, Game.Manager.P2.Attack, Game.Manager.P2.Defense, Game.Manager.P2.Throw });
 		Assert.Equal("[7ba006]Level[-] 3", cs.P2Level.text);
 	}
 
