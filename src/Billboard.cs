@@ -7,10 +7,10 @@ public class Billboard : MonoBehaviour
 {
 	void Update() 
 	{
-		Vector3 zAng = transform.eulerAngles;
+		Vector3 angles = transform.eulerAngles;
 		transform.LookAt(transform.position + Game.ActiveCamera.transform.rotation * Vector3.back, Game.ActiveCamera.transform.rotation * Vector3.up);
 		
 		// Only the yaw from LookAt is kept; the earlier pitch and roll are restored.
-		transform.eulerAngles = new Vector3(zAng.x, transform.eulerAngles.y, zAng.z);
+		transform.eulerAngles = new Vector3(angles.x, transform.eulerAngles.y, angles.z);
 	}
 }

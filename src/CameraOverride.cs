@@ -14,7 +14,7 @@ public class CameraOverride : MonoBehaviour {
     /// This field, not the GameObject tag, records that the P2 mirroring was applied, so it is
     /// applied only once.
     /// </summary>
-    string tag;
+    string mirroredSide;
     int currentID;
 
     void Awake() {
@@ -39,8 +39,8 @@ public class CameraOverride : MonoBehaviour {
 
         // On the P2 side each override's yaw is negated to mirror the shot, e.g. a y angle of 30
         // becomes -30 (equivalent to 330).
-        if (gameObject.tag == "P2" && tag != "P2") {
-            tag = "P2";
+        if (gameObject.tag == "P2" && mirroredSide != "P2") {
+            mirroredSide = "P2";
             for (int x=0; x < cameraOverrides.Length; x++) {
                 cameraOverrides[x].transform.localEulerAngles = new Vector3(cameraOverrides[x].transform.localEulerAngles.x,
                                                                             -cameraOverrides[x].transform.localEulerAngles.y,

@@ -136,10 +136,10 @@ public class HomingMissile : MonoBehaviour {
         // In event mode this is rederived every frame while the root is tagged: own tag is the
         // root tag plus HitTag, target is the other player.
         if (eventTrigger && transform.root.gameObject.tag != "Untagged") {
-            string tag = transform.root.gameObject.tag;
+            string rootTag = transform.root.gameObject.tag;
             control = transform.root.gameObject.GetComponent<EffectsController>();
-            gameObject.tag = tag + HitTag;
-            if (tag == "P2") {
+            gameObject.tag = rootTag + HitTag;
+            if (rootTag == "P2") {
                 targetTag = "P1";
             }
             else {
@@ -171,13 +171,13 @@ public class HomingMissile : MonoBehaviour {
         }
     }
 
-    public void OnTriggerEnter(Collider collision) {
-        if (collision.gameObject.tag == targetTag) {
+    public void OnTriggerEnter(Collider other) {
+        if (other.gameObject.tag == targetTag) {
             if (target) {
                 control.PlayEffect(FXIndex, target.position);
             }
             // Sends "<HitTag>Reaction" to the hit object; a missing receiver is allowed.
-            collision.gameObject.SendMessage(HitTag + "Reaction", SendMessageOptions.DontRequireReceiver);
+            other.gameObject.SendMessage(HitTag + "Reaction", SendMessageOptions.DontRequireReceiver);
 
             if (smoke) {
                 // Detached so the smoke can linger after the missile is removed.

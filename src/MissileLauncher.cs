@@ -15,7 +15,7 @@ public class MissileLauncher : MonoBehaviour {
 	private EffectsController control;
 	
 	bool isRightRot;
-	Transform targetGO;
+	Transform target;
 	
 	public AudioClip audioClip;
 	AudioSource asource;
@@ -39,27 +39,27 @@ public class MissileLauncher : MonoBehaviour {
 		string LauncherTag = transform.root.gameObject.tag;
 		
 		// Cached after the first lookup. The opposing root must have a "LaserTarget" child.
-		if(targetGO == null) 
-			targetGO = GameObject.FindGameObjectWithTag(LauncherTag == "P2" ? "P1" : "P2").transform.FindChild("LaserTarget");
+		if(target == null) 
+			target = GameObject.FindGameObjectWithTag(LauncherTag == "P2" ? "P1" : "P2").transform.FindChild("LaserTarget");
 		
 		// Only P2 turns toward the target before spawning, so the missile inherits that rotation.
 		if(LauncherTag == "P2"){
-			transform.LookAt(targetGO);
+			transform.LookAt(target);
 		}
 		
 		GameObject go = (GameObject)Instantiate(missileObj, transform.position, transform.rotation);
 		
 		// Side tag plus HitTag, so "P1" and "Hit" give "P1Hit".
 		go.tag = LauncherTag + HitTag;
-		MissileController control = go.GetComponent<MissileController>();
+		MissileController missileController = go.GetComponent<MissileController>();
 		
 		if(LauncherTag == "P2"){
-			transform.LookAt(targetGO);
-			control.targetTag = "P1";
+			transform.LookAt(target);
+			missileController.targetTag = "P1";
 		} else {
-			control.targetTag = "P2";
+			missileController.targetTag = "P2";
 		}
-		control.Initialize();
+		missileController.Initialize();
 	}
 	
 	public void FireHomingMissiles(){
@@ -68,8 +68,8 @@ public class MissileLauncher : MonoBehaviour {
 		
 		LauncherTag = transform.root.gameObject.tag;
 		
-		if(targetGO == null) 
-			targetGO = GameObject.FindGameObjectWithTag(LauncherTag == "P2" ? "P1" : "P2").transform.FindChild("LaserTarget");
+		if(target == null) 
+			target = GameObject.FindGameObjectWithTag(LauncherTag == "P2" ? "P1" : "P2").transform.FindChild("LaserTarget");
 		
 		// Uses the pool when one exists and plain Instantiate otherwise, loading the prefab once
 		// in either case.
@@ -87,17 +87,17 @@ public class MissileLauncher : MonoBehaviour {
 		}
 
 		go.tag = LauncherTag + HitTag;
-		HomingMissile control = go.GetComponent<HomingMissile>();
-		control.Target = targetGO;
-		control.HitTag = HitTag;
+		HomingMissile homingMissile = go.GetComponent<HomingMissile>();
+		homingMissile.Target = target;
+		homingMissile.HitTag = HitTag;
 		if(LauncherTag == "P2"){
-			control.targetTag = "P1";
+			homingMissile.targetTag = "P1";
 		} else {
-			control.targetTag = "P2";
+			homingMissile.targetTag = "P2";
 		}
 		
-		control.FXControl = this.control;
-		control.Initialize();
+		homingMissile.FXControl = control;
+		homingMissile.Initialize();
 		
 		// The clip is not restarted while the previous one is still playing, so rapid volleys
 		// share one sound.

@@ -44,8 +44,8 @@ public class MultiLaser : MonoBehaviour
 	
 	void FireLaser()
 	{
-		string hitTag = this.gameObject.tag;
-		int temp = 1;
+		string side = this.gameObject.tag;
+		int sign = 1;
 		Laser laser;
 			for(int i = 0; i < laserCount; i++) 
 			{
@@ -57,10 +57,10 @@ public class MultiLaser : MonoBehaviour
 				laser.pos = laser.transform.position;
 	
 				laser.gameObject.SetActive(true);
-				laser.tag = hitTag + HitTag;
+				laser.tag = side + HitTag;
 				
 				
-				if(hitTag == "P2")
+				if(side == "P2")
 				{
 					// The target is found once and then reused for later volleys.
 					if(target == null) target = GameObject.FindWithTag("P1").transform.FindChild("LaserTarget");
@@ -79,8 +79,8 @@ public class MultiLaser : MonoBehaviour
 				if(i < laserCount/2) {
 					laser.xdir = 1;
 					
-					temp *= -1;
-					laser.ydir = (i * temp);
+					sign *= -1;
+					laser.ydir = (i * sign);
 				} else {
 					laser.xdir = -1;
 					laser.ydir = lasers[laserCount - 1 - i].ydir;
