@@ -84,17 +84,17 @@ public class BluetoothController: MonoBehaviour
         BluetoothPlayer.Log("OnEnemySelect: " + sVal);
     }
 
-    public void PlayerSelect(int sVal)
+    public void PlayerSelect(int iVal)
     {
         BluetoothPlayer.Log("PlayerSelect");
-        networkView.RPC("OnEnemySelect", RPCMode.Others, sVal);
+        networkView.RPC("OnEnemySelect", RPCMode.Others, iVal);
     }
 
     [RPC]
-    void OnEnemySelect(int sVal)
+    void OnEnemySelect(int iVal)
     {
-        BluetoothPlayer.Log("OnEnemySelect: " + sVal);
-        BluetoothPlayer.Manager.charSel.OnEnemySelect(sVal);
+        BluetoothPlayer.Log("OnEnemySelect: " + iVal);
+        BluetoothPlayer.Manager.charSel.OnEnemySelect(iVal);
     }
     
 	[RPC]
@@ -185,15 +185,15 @@ public class BluetoothController: MonoBehaviour
         BluetoothPlayer.Manager.mcontroller.RemoteStageBack();
     }
 
-    public void RemoteSelect(string ival)
+    public void RemoteSelect(string sVal)
     {
-        networkView.RPC("RPCRemoteSelect", RPCMode.Others, ival);
+        networkView.RPC("RPCRemoteSelect", RPCMode.Others, sVal);
     }
     [RPC]
-    public void RPCRemoteSelect(string ival)
+    public void RPCRemoteSelect(string sVal)
     {
         BluetoothPlayer.Log("RPCRemoteSelect");
-        BluetoothPlayer.Manager.scontrol.RemoteSelect(ival);
+        BluetoothPlayer.Manager.scontrol.RemoteSelect(sVal);
     }
 
     public void RemoteGo()

@@ -232,11 +232,11 @@ public class BluetoothPlayer : MonoBehaviour
     /// <summary>
     /// The string and int overloads reach different RPCs on the peer.
     /// </summary>
-    public void OnEnemySelect(string ival)
+    public void OnEnemySelect(string sVal)
     {
         if (player)
         {
-            player.PlayerSelect(ival);
+            player.PlayerSelect(sVal);
         }
         else
         {
@@ -244,11 +244,11 @@ public class BluetoothPlayer : MonoBehaviour
         }
     }
 
-    public void OnEnemySelect(int ival)
+    public void OnEnemySelect(int iVal)
     {
         if (player)
         {
-            player.PlayerSelect(ival);
+            player.PlayerSelect(iVal);
         }
         else
         {
@@ -287,11 +287,11 @@ public class BluetoothPlayer : MonoBehaviour
         }
     }
 
-    public void RemoteSelect(string ival)
+    public void RemoteSelect(string sVal)
     {
         if (player)
         {
-            player.RemoteSelect(ival);
+            player.RemoteSelect(sVal);
         }
     }
 

@@ -226,13 +226,13 @@ public class CharacterSelectController : MonoBehaviour {
 		if(s.Length < 6)
 			return;
 		int iIndex;
-		int iVal;
+		int level;
 		int health;
 		float attack;
 		float defense;
 		float breakVal;
 		if(!int.TryParse(s[5], out iIndex) ||
-		   !int.TryParse(s[0], out iVal) ||
+		   !int.TryParse(s[0], out level) ||
 		   !int.TryParse(s[1], out health) ||
 		   !float.TryParse(s[2], out attack) ||
 		   !float.TryParse(s[3], out defense) ||
@@ -244,7 +244,7 @@ public class CharacterSelectController : MonoBehaviour {
 		Game.P2Index = iIndex;
 		// Level is passed as both arguments; the stats sent over the link then replace whatever
 		// were generated.
-		Game.Manager.P2 = Character.Manager.Characters[iIndex].GenerateCharacter(iVal, iVal);
+		Game.Manager.P2 = Character.Manager.Characters[iIndex].GenerateCharacter(level, level);
 		Game.Manager.P2.Health = health;
 		Game.Manager.P2.Attack = attack;
 		Game.Manager.P2.Defense = defense;
