@@ -91,9 +91,9 @@ public class Campaign : MonoBehaviour, Muneris.IMunerisCallback, Muneris.Takeove
 	/// Runs the end actions of a node picked by index. It only changes state in memory and never
 	/// saves, so the caller must call SaveMissionStates if the unlocks should last.
 	/// </summary>
-	static public void ProcessActions(int iCampaign, int iNode){
+	static public void ProcessActions(int iMission, int iNode){
 		
-		NodeEndAction[] actions = Manager.Missions[iCampaign].Nodes[iNode].nodeEndActions;
+		NodeEndAction[] actions = Manager.Missions[iMission].Nodes[iNode].nodeEndActions;
 		
 		for(int action=0; action<actions.Length; action++){
 			switch(actions[action].Action){
@@ -110,13 +110,13 @@ public class Campaign : MonoBehaviour, Muneris.IMunerisCallback, Muneris.Takeove
 					break;
 				
 				case NodeEndActions.UnlockNode:
-					Manager.Missions[iCampaign].Nodes[actions[action].Parameter].Unlocked = true;
+					Manager.Missions[iMission].Nodes[actions[action].Parameter].Unlocked = true;
 					break;
 				
 				case NodeEndActions.UnlockNext:
-					// UnlockNext uses the following mission's node list. It throws if iCampaign is
+					// UnlockNext uses the following mission's node list. It throws if iMission is
 					// the last mission.
-					Manager.Missions[iCampaign + 1].Nodes[actions[action].Parameter].Unlocked = true;
+					Manager.Missions[iMission + 1].Nodes[actions[action].Parameter].Unlocked = true;
 					break;
 			}
 		}
@@ -211,17 +211,17 @@ public class Campaign : MonoBehaviour, Muneris.IMunerisCallback, Muneris.Takeove
 			ArrayPrefs.SetBool ("Mission" + iMission + "Finished", Missions[iMission].Finished);
 			
 			// Grab active state from game
-			float[] missionNodesUnlocked = new float[Missions[iMission].Nodes.Length];
+			float[] nodeFlags = new float[Missions[iMission].Nodes.Length];
 			for(int iNode = 0; iNode < Missions[iMission].Nodes.Length; iNode++){
-				missionNodesUnlocked[iNode] = Missions[iMission].Nodes[iNode].Unlocked == true ? 1 : 0 ;
+				nodeFlags[iNode] = Missions[iMission].Nodes[iNode].Unlocked == true ? 1 : 0 ;
 			}
-			ArrayPrefs.SetFloatArray("Mission" + iMission + "NodesUnlocked", missionNodesUnlocked);
+			ArrayPrefs.SetFloatArray("Mission" + iMission + "NodesUnlocked", nodeFlags);
 			
 			// Grab finished states from game
 			for(int iNode = 0; iNode < Missions[iMission].Nodes.Length; iNode++){
-				missionNodesUnlocked[iNode] = Missions[iMission].Nodes[iNode].Finished == true ? 1 : 0;
+				nodeFlags[iNode] = Missions[iMission].Nodes[iNode].Finished == true ? 1 : 0;
 			}
-			ArrayPrefs.SetFloatArray("Mission" + iMission + "NodesFinished", missionNodesUnlocked);
+			ArrayPrefs.SetFloatArray("Mission" + iMission + "NodesFinished", nodeFlags);
 		}
 	}
 	
@@ -250,19 +250,19 @@ public class Campaign : MonoBehaviour, Muneris.IMunerisCallback, Muneris.Takeove
 
 			
 			// Grab active state from game
-			float[] missionNodesUnlocked = new float[Missions[iMission].Nodes.Length];
+			float[] nodeFlags = new float[Missions[iMission].Nodes.Length];
 			if(!SecurePrefs.HasKey ("Mission" + iMission + "NodesUnlocked")){
 				// If a variable does not exist, default to state in game
 				for(int iNode = 0; iNode < Missions[iMission].Nodes.Length; iNode++){
-					missionNodesUnlocked[iNode] = Missions[iMission].Nodes[iNode].Unlocked == true ? 1 : 0 ;
+					nodeFlags[iNode] = Missions[iMission].Nodes[iNode].Unlocked == true ? 1 : 0 ;
 				}
-				ArrayPrefs.SetFloatArray("Mission" + iMission + "NodesUnlocked", missionNodesUnlocked);
+				ArrayPrefs.SetFloatArray("Mission" + iMission + "NodesUnlocked", nodeFlags);
 			}else{
 				// Try to load it from prefs
-				missionNodesUnlocked = ArrayPrefs.GetFloatArray("Mission" + iMission + "NodesUnlocked");
+				nodeFlags = ArrayPrefs.GetFloatArray("Mission" + iMission + "NodesUnlocked");
 				for(int iNode = 0; iNode < Missions[iMission].Nodes.Length; iNode++){
 					// Only an exact 1 counts as true, and any other stored value reads as locked.
-					Missions[iMission].Nodes[iNode].Unlocked = missionNodesUnlocked[iNode] == 1 ? true : false;
+					Missions[iMission].Nodes[iNode].Unlocked = nodeFlags[iNode] == 1 ? true : false;
 				}
 			}
 			
@@ -270,14 +270,14 @@ public class Campaign : MonoBehaviour, Muneris.IMunerisCallback, Muneris.Takeove
 			if(!SecurePrefs.HasKey ("Mission" + iMission + "NodesFinished")){
 				// If a variable does not exist, default to state in game
 				for(int iNode = 0; iNode < Missions[iMission].Nodes.Length; iNode++){
-					missionNodesUnlocked[iNode] = Missions[iMission].Nodes[iNode].Finished == true ? 1 : 0;
+					nodeFlags[iNode] = Missions[iMission].Nodes[iNode].Finished == true ? 1 : 0;
 				}
-				ArrayPrefs.SetFloatArray("Mission" + iMission + "NodesFinished", missionNodesUnlocked);
+				ArrayPrefs.SetFloatArray("Mission" + iMission + "NodesFinished", nodeFlags);
 			}else{
 				// Try to load it from prefs
-				missionNodesUnlocked = ArrayPrefs.GetFloatArray("Mission" + iMission + "NodesFinished");
+				nodeFlags = ArrayPrefs.GetFloatArray("Mission" + iMission + "NodesFinished");
 				for(int iNode = 0; iNode < Missions[iMission].Nodes.Length; iNode++){
-					Missions[iMission].Nodes[iNode].Finished = missionNodesUnlocked[iNode] == 1 ? true : false;
+					Missions[iMission].Nodes[iNode].Finished = nodeFlags[iNode] == 1 ? true : false;
 				}
 			}			
 		}

@@ -79,20 +79,19 @@ public class CharacterPanel : MonoBehaviour {
 		// Escape calls OnExit directly, skipping OnContinue's half-second delay.
 		BackFunction = OnExit;
 		P1 = Game.Manager.P1;
-		string nameSlug = P1.Name;
-		string newText = loc.Get(nameSlug);
+		string newText = loc.Get(P1.Name);
 		if (newText != P1Name.text) {
 			P1Name.text = newText;
 		}
 		
 		// Local Text
-		string tmpHe, tmpLe;
-		tmpHe = loc.Get("Health");
-		tmpLe = loc.Get("Level");
+		string healthText, levelText;
+		healthText = loc.Get("Health");
+		levelText = loc.Get("Level");
 		
 		// Local Stats
-		P1Health.text = "[FFFFFF]" + tmpHe + "[-] " + P1.Health;
-		P1Level.text = "[FFFFFF]" + tmpLe + "[-] " + P1.Level;
+		P1Health.text = "[FFFFFF]" + healthText + "[-] " + P1.Health;
+		P1Level.text = "[FFFFFF]" + levelText + "[-] " + P1.Level;
 		P1Attack.text = P1.Attack + "";
 		P1Defense.text = P1.Defense + "";
 		P1Break.text = P1.Throw + "";
@@ -165,13 +164,13 @@ public class CharacterPanel : MonoBehaviour {
 
 	public void OnBack() {
 		// update stats
-		string tmpHe = loc.Get("Health");
-		string tmpLe = loc.Get("Level");
+		string healthText = loc.Get("Health");
+		string levelText = loc.Get("Level");
 		
 		Game.Manager.FadeToObject(UpgradesUI, DetailsUI);
 		
-		P1Health.text = "[FFFFFF]" + tmpHe + "[-] " + P1.Health;
-		P1Level.text = "[FFFFFF]" + tmpLe + "[-] " + P1.Level;
+		P1Health.text = "[FFFFFF]" + healthText + "[-] " + P1.Health;
+		P1Level.text = "[FFFFFF]" + levelText + "[-] " + P1.Level;
 		P1Attack.text = P1.Attack + "";
 		P1Defense.text = P1.Defense + "";
 		P1Break.text = P1.Throw + "";

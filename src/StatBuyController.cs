@@ -78,9 +78,9 @@ public class StatBuyController : MonoBehaviour {
 			Qty.text = "x"+ Item.Manager.Items[Game.SelectedItemIndex].Quantity.ToString();
 			// Every quantity is saved each time, and slot i of the array matches
 			// Item.Manager.Items[i].
-			int[] Stats = new int[Item.Manager.Items.Length];
-			for(int i=0; i < Item.Manager.Items.Length; i++)	Stats[i] = Item.Manager.Items[i].Quantity;
-			ArrayPrefs.SetIntArray("Inventory", Stats);
+			int[] quantities = new int[Item.Manager.Items.Length];
+			for(int i=0; i < Item.Manager.Items.Length; i++)	quantities[i] = Item.Manager.Items[i].Quantity;
+			ArrayPrefs.SetIntArray("Inventory", quantities);
 		} else {
 			GameObject go = GameObject.FindWithTag("ShopControl");
 			if(go) go.SendMessage("OnCoins", gameObject, SendMessageOptions.DontRequireReceiver);

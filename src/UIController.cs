@@ -45,20 +45,20 @@ public class UIController : MonoBehaviour {
 	
 	void UpdateP1Health(){
 		// Gives the fraction of max health, clamped to 0..1, so 30 of 120 gives 0.25.
-		float lval = Mathf.InverseLerp(0, Game.Manager.P1.Health, Game.Manager.P1Health);
+		float fraction = Mathf.InverseLerp(0, Game.Manager.P1.Health, Game.Manager.P1Health);
 		
 		// The bar and label are rewritten only when the fraction changes.
-		if(lval != P1HealthBar.sliderValue){
-			P1HealthBar.sliderValue = lval;
+		if(fraction != P1HealthBar.sliderValue){
+			P1HealthBar.sliderValue = fraction;
 			// Ceil makes any positive fraction show as at least 1, so 0.4 shows "HP: 1".
 			P1HP.text = "HP: "+Mathf.Ceil(Game.Manager.P1Health);
 		}
 	}
 	void UpdateP2Health(){
-		float lval = Mathf.InverseLerp(0, Game.Manager.P2.Health, Game.Manager.P2Health);
+		float fraction = Mathf.InverseLerp(0, Game.Manager.P2.Health, Game.Manager.P2Health);
 		
-		if(lval != P2HealthBar.sliderValue){
-			P2HealthBar.sliderValue = lval;
+		if(fraction != P2HealthBar.sliderValue){
+			P2HealthBar.sliderValue = fraction;
 			P2HP.text = "HP: "+Mathf.Ceil(Game.Manager.P2Health);
 		}
 	}
