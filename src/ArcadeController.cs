@@ -10,10 +10,10 @@ public class ArcadeController : MonoBehaviour {
 	public GameObject EnemySelector, LevelSelector, CharacterSelector, StageSelector, ReadyGO;
 	public UILabel charName;
 	public GameObject charPortrait;
-	private GameObject go2;
+	private GameObject avatar;
 	private Action BackFunction;
 	public AudioClip buttonSound;
-	private ShopController scontroller;
+	private ShopController shopController;
 
 	// Use this for initialization
 	void Start () {
@@ -21,10 +21,10 @@ public class ArcadeController : MonoBehaviour {
 		BackFunction = OnBack;
 		CharacterSelector.GetComponent<CharacterSelectController>().InitializeCharacters();
 
-		if (scontroller == null)
+		if (shopController == null)
 		{
 			//look for a shop controller
-			scontroller = (ShopController)FindObjectOfType(typeof(ShopController));
+			shopController = (ShopController)FindObjectOfType(typeof(ShopController));
 		}
 	}
 	
@@ -32,10 +32,10 @@ public class ArcadeController : MonoBehaviour {
 	void Update () {
 
 		// While a shop panel is open, Escape is ignored and the back target is not resynced.
-		if (scontroller != null)
+		if (shopController != null)
 		{
 			//if shop is open, disallow back keys
-			if (scontroller.AliensUI.activeSelf || scontroller.CoinsUI.activeSelf) return;
+			if (shopController.AliensUI.activeSelf || shopController.CoinsUI.activeSelf) return;
 		}
 
 		// Resyncs the back target with whichever screen is active; if several are active, the
@@ -105,12 +105,12 @@ public class ArcadeController : MonoBehaviour {
 		AudioClip aClip = (AudioClip) Resources.Load("Audio/" + Game.Manager.P2.Name, typeof(AudioClip));
 		Audio.Manager.PlaySound(aClip, false);
 		// Removes the previous preview first, so only one avatar is ever shown.
-		if (go2 != null) Destroy(go2);
-		GameObject go = (GameObject) Resources.Load("CharacterAvatar/" + Game.Manager.P2.Name, typeof(GameObject));
-		if (go) go2 = (GameObject)Instantiate(go, charPortrait.transform.position, charPortrait.transform.localRotation);
-		if (go2) go2.transform.parent = charPortrait.transform;
+		if (avatar != null) Destroy(avatar);
+		GameObject avatarPrefab = (GameObject) Resources.Load("CharacterAvatar/" + Game.Manager.P2.Name, typeof(GameObject));
+		if (avatarPrefab) avatar = (GameObject)Instantiate(avatarPrefab, charPortrait.transform.position, charPortrait.transform.localRotation);
+		if (avatar) avatar.transform.parent = charPortrait.transform;
 		// Parenting keeps world scale, so the local scale is reset afterwards.
-		if (go2) go2.transform.localScale = new Vector3(1f,1f,1f);
+		if (avatar) avatar.transform.localScale = new Vector3(1f,1f,1f);
 
 		if (Localization.instance != null) OnLocalize(Localization.instance);
 

@@ -15,16 +15,16 @@ public class ArcadeLevelController : MonoBehaviour
     public int EnemyLevel;
     public string Prefix = "Level";
     private UIDragObject dragObj;
-    private ArcadeLevelGenerator ag;
+    private ArcadeLevelGenerator generator;
     private void OnEnable()
     {
         if (Controller == null)
         {
             Controller = (ArcadeController)FindObjectOfType(typeof(ArcadeController));
         }
-        if (ag == null)
+        if (generator == null)
         {
-            ag = (ArcadeLevelGenerator)FindObjectOfType(typeof(ArcadeLevelGenerator));
+            generator = (ArcadeLevelGenerator)FindObjectOfType(typeof(ArcadeLevelGenerator));
         }
         if (dragObj == null)
         {
@@ -33,7 +33,7 @@ public class ArcadeLevelController : MonoBehaviour
         if (dragObj.target == null)
         {
             // Dragging any item then moves the whole grid, not just that item.
-            dragObj.target = ag.gridParent;
+            dragObj.target = generator.gridParent;
         }
 		if (Localization.instance != null)
 			OnLocalize(Localization.instance);

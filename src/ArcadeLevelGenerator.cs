@@ -21,22 +21,21 @@ public class ArcadeLevelGenerator : MonoBehaviour
         // grid empty.
         for (int i = 0; i < Game.Manager.P2.ArcadeLevel; i++)
         {
-            GameObject grid = (GameObject)Instantiate(gridItem, Vector3.zero, Quaternion.identity);
+            GameObject item = (GameObject)Instantiate(gridItem, Vector3.zero, Quaternion.identity);
             // Zero padding keeps name order equal to level order, e.g. "Level 009" sorts before
             // "Level 010".
-            grid.name = "Level " + string.Format("{0:000}", (i + 1));
-            grid.transform.parent = gridParent;
+            item.name = "Level " + string.Format("{0:000}", (i + 1));
+            item.transform.parent = gridParent;
             // Assigning parent keeps the world scale, so the local scale is reset to keep the
             // parent's scale from changing item size.
-            grid.transform.localScale = Vector3.one;
-            UIDragObject dg = grid.GetComponent<UIDragObject>();
+            item.transform.localScale = Vector3.one;
+            UIDragObject dg = item.GetComponent<UIDragObject>();
             dg.target = gridParent;
-            ArcadeLevelController alc = grid.GetComponent<ArcadeLevelController>();
+            ArcadeLevelController alc = item.GetComponent<ArcadeLevelController>();
             alc.EnemyLevel = i + 1;
             alc.Initialize();
         }
-        UIGrid GridScrollController = gridParent.gameObject.GetComponent<UIGrid>();
-        GridScrollController.Reposition();
+        gridParent.gameObject.GetComponent<UIGrid>().Reposition();
 	    Vector3 pos = gridParent.transform.localPosition;
 	 pos.Set(gridParent.transform.localPosition.x,
 		    138.5f,

@@ -9,7 +9,7 @@ public class MissionController : MonoBehaviour
 	
 	CharacterSheet enemySheet;
 	int enemyLevel;
-	int missionStage;
+	int arenaIndex;
 	
 	void Start()
 	{
@@ -17,19 +17,19 @@ public class MissionController : MonoBehaviour
 		// indices 9 to 20, the level from 1 to 4, and the arena from 0 to Arenas.Count - 1.
 		enemySheet = Character.Manager.Characters[Random.Range(9, Character.Manager.Characters.Count-9)];
 		enemyLevel = Random.Range(1,5);
-		missionStage = Random.Range(0,Arena.Arenas.Count);
+		arenaIndex = Random.Range(0,Arena.Arenas.Count);
 		
 		displayName.text = enemySheet.Name;
 		displayImage.spriteName = enemySheet.Name + " Hex";
 		displayLevel.text = "Lv:" + enemyLevel;
-		displayArena.text = Arena.Manager.GetName(missionStage);
+		displayArena.text = Arena.Manager.GetName(arenaIndex);
 	}
 	
 	public void LoadLevel()
 	{
 		Game.Manager.P1 = Character.Manager.GetCharacter(0);
 		Game.Manager.P2 = enemySheet.GenerateCharacter(enemyLevel, enemyLevel); 
-		Game.Manager.LoadLevel(Arena.Manager.GetIndex(missionStage));
+		Game.Manager.LoadLevel(Arena.Manager.GetIndex(arenaIndex));
 
 	}
 }

@@ -22,7 +22,7 @@ public class RotateObject : MonoBehaviour
         // Drag momentum and spring damping use this component's real-time delta rather than scaled
         // time.
         gameObject.AddComponent(typeof(IgnoreTimeScale));
-        ignoreTime = (IgnoreTimeScale) GetComponent<IgnoreTimeScale>();
+        ignoreTime = GetComponent<IgnoreTimeScale>();
     }
 
     private void Start()
@@ -37,18 +37,18 @@ public class RotateObject : MonoBehaviour
             }
         }
 
-        SkinnedMeshRenderer test = GetComponent<SkinnedMeshRenderer>();
+        SkinnedMeshRenderer skinnedMesh = GetComponent<SkinnedMeshRenderer>();
 
-        if (test == null)
+        if (skinnedMesh == null)
         {
-            test = GetComponentInChildren<SkinnedMeshRenderer>();
+            skinnedMesh = GetComponentInChildren<SkinnedMeshRenderer>();
         }
 
         // Only on this one device model; sharedMaterial changes the shader for every renderer
         // using that material.
-        if (test && (SystemInfo.deviceModel == "samsung GT-18190"))
+        if (skinnedMesh && (SystemInfo.deviceModel == "samsung GT-18190"))
         {
-            test.sharedMaterial.shader = fallbackshader;
+            skinnedMesh.sharedMaterial.shader = fallbackshader;
         }
     }
 

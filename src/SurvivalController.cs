@@ -8,15 +8,15 @@ public class SurvivalController : MonoBehaviour {
 	
 	private System.Action BackFunction;
 	
-	private ShopController scontroller;
+	private ShopController shopController;
 	
 	//INITIALIZE
 	void Start ()
 	{
 		CharacterSelectUI.GetComponent<CharacterSelectController>().InitializeCharacters();
 		
-		if(scontroller == null) {
-          scontroller = (ShopController)FindObjectOfType(typeof(ShopController));
+		if(shopController == null) {
+          shopController = (ShopController)FindObjectOfType(typeof(ShopController));
         }
 	}
 	
@@ -24,9 +24,9 @@ public class SurvivalController : MonoBehaviour {
 	{
 		// While the shop's aliens or coins panel is open, the back key belongs to the shop, so
 		// nothing else here runs this frame.
-		if (scontroller != null) {
-			if (scontroller.AliensUI.activeSelf == true || 
-				scontroller.CoinsUI.activeSelf == true) {
+		if (shopController != null) {
+			if (shopController.AliensUI.activeSelf == true || 
+				shopController.CoinsUI.activeSelf == true) {
 				return;
 			}
 		}
