@@ -170,15 +170,15 @@ public class AppEventCallbacks : MonoBehaviour, IMunerisCallback, IProductPurcha
 			{
 				// The HeroTime object takes priority; the ShopControl tagged object is told only
 				// when it is absent.
-				GameObject go = GameObject.Find("HeroTime");
-				if(go)
+				GameObject heroTime = GameObject.Find("HeroTime");
+				if(heroTime)
 				{
-					go.BroadcastMessage("OnBuyCoins");
+					heroTime.BroadcastMessage("OnBuyCoins");
 				}
 				else
 				{
-					GameObject goo = GameObject.FindWithTag("ShopControl");
-					if(goo) goo.SendMessage("OnBuyCoins", gameObject, SendMessageOptions.DontRequireReceiver);
+					GameObject shopControl = GameObject.FindWithTag("ShopControl");
+					if(shopControl) shopControl.SendMessage("OnBuyCoins", gameObject, SendMessageOptions.DontRequireReceiver);
 				}
 			}
 			

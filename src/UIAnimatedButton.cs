@@ -48,9 +48,9 @@ public class UIAnimatedButton : MonoBehaviour
 	private void OnEnable ()
 	{
 		if (Label != null) {
-			UILabel mLabel = Label.GetComponent<UILabel>();
+			UILabel label = Label.GetComponent<UILabel>();
 			// The label stays hidden until the forward animation fades it in.
-			mLabel.color = Transparent;
+			label.color = Transparent;
 		}
 		// Re-enabling re-arms the start animation, which plays forward because Reverse is false at
 		// first or after a reset.
@@ -114,7 +114,7 @@ public class UIAnimatedButton : MonoBehaviour
 
 				// We play the fade in to the button label.
 				if (Label != null) {
-					UITweener fadeinTweener = TweenColor.Begin(Label, duration, newColor) as UITweener;
+					TweenColor.Begin(Label, duration, newColor);
 				}
 				// The message is dropped if a fade or load began while the frames played.
 				if (!Game.Manager.isFading && !Game.Manager.isLoading) {
@@ -127,7 +127,7 @@ public class UIAnimatedButton : MonoBehaviour
 		
 				// We play the fade out for the button label.
 				if (Label != null) {
-					UITweener fadeoutTweener = TweenColor.Begin(Label, duration, Transparent) as UITweener;
+					TweenColor.Begin(Label, duration, Transparent);
 				}
 				if (endClip != null) {
 					Audio.Manager.PlaySound(endClip, false);
@@ -150,8 +150,8 @@ public class UIAnimatedButton : MonoBehaviour
 	{
 		if (Label != null) {
 			
-			UITweener mlabel = TweenColor.Begin(Label, 0.5f, Color.red) as UITweener;
-			mlabel.style = UITweener.Style.PingPong;
+			UITweener tween = TweenColor.Begin(Label, 0.5f, Color.red);
+			tween.style = UITweener.Style.PingPong;
 			
 		}
 	}
