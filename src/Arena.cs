@@ -81,9 +81,7 @@ public class Arena : MonoBehaviour
 			ArrayPrefs.SetIntArray("Arenas", temp);
 		}
 		
-		int[] vals = new int[arenas.Length];
-		
-		vals = ArrayPrefs.GetIntArray("Arenas");
+		int[] vals = ArrayPrefs.GetIntArray("Arenas");
 		// Flags are matched by index, so reordering arenas shifts unlocks. Arenas past the end of
 		// the saved array keep their defaults.
 		for ( int i = 0; i < arenas.Length && i < vals.Length; i++)

@@ -7,7 +7,6 @@ public class ChangeSprites : MonoBehaviour {
 
 	void OnEnable () {
 		List<UISprite> lst = new List<UISprite>();
-		lst.Clear();
 		// Runs in the editor and in play mode, scanning every UISprite in the scene on enable.
 		var objs = FindObjectsOfType(typeof(UISprite));
 		for(int i=0;i<objs.Length;i++){

@@ -179,9 +179,9 @@ public class Game : MonoBehaviour
 		    { 
 		        Debug.LogWarning("Game Manager not found! Instantiating from resources.");
 		        try {
-					GameObject prefab = (GameObject)Instantiate(Resources.Load("System/Game Manager"));
-					prefab.name = "Game Manager";
-					instance = prefab.GetComponent<Game>();
+					GameObject go = (GameObject)Instantiate(Resources.Load("System/Game Manager"));
+					go.name = "Game Manager";
+					instance = go.GetComponent<Game>();
 				}
 				catch {
 					Debug.LogWarning("Game Manager not found in resources! Creating new instance.");
@@ -214,8 +214,6 @@ public class Game : MonoBehaviour
                                               };
                                               
 		Application.targetFrameRate = targetFPS;
-		
-		VersionText = VersionText;
 		
 		QualityControl.Manager.AutoDetectQuality();
 		
@@ -830,9 +828,9 @@ public class Game : MonoBehaviour
 	/// The argument is parsed as an integer, and a non-numeric string throws before any load
 	/// starts.
 	/// </summary>
-	public void LoadArena(string iVal)
+	public void LoadArena(string sVal)
 	{
-		LoadLevel(Arena.Manager.GetIndex(int.Parse(iVal)));
+		LoadLevel(Arena.Manager.GetIndex(int.Parse(sVal)));
 	}
 	
 	public void onPeerDisconnect(string peerId)

@@ -30,7 +30,7 @@ public class MissionManager : MonoBehaviour {
 		string fontVal = loc.Get("Font");
 		
 		GameObject g = Resources.Load("Fonts/" + fontVal, typeof(GameObject)) as GameObject;
-		localFont = g.GetComponent<UIFont>() as UIFont;
+		localFont = g.GetComponent<UIFont>();
 	}
 	
 	void Update () {
@@ -106,7 +106,7 @@ public class MissionManager : MonoBehaviour {
 			c.Finished = Campaign.Manager.Missions[i].Finished;
 		}
 		
-		UIGrid grid = gridParent.gameObject.GetComponent<UIGrid>() as UIGrid;
+		UIGrid grid = gridParent.gameObject.GetComponent<UIGrid>();
 		// The grid is laid out once, after all items exist.
 		grid.repositionNow = true;
 	}
