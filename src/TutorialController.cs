@@ -86,20 +86,20 @@ public class TutorialController : MonoBehaviour {
 		// Colliders are switched so that only the expected control responds. Steps 6 to 8 and 16
 		// to 18 also perform the player's move and send the enemy's scripted reply through
 		// EnemyAction.
-		switch((int)Game.TutorialState){
-			case 0:
-			case 1:
-			case 2:
-			case 4:
-			case 5:
+		switch(Game.TutorialState){
+			case TutorialStates.Tutorial0:
+			case TutorialStates.Tutorial1:
+			case TutorialStates.Tutorial2:
+			case TutorialStates.Tutorial4:
+			case TutorialStates.Tutorial5:
 				ScreenTap.enabled = true;
 				Actions.enabled = false;
 				break;
-			case 3:
+			case TutorialStates.Tutorial3:
 				ScreenTap.enabled = false;
 				Actions.enabled = true;
 				break;
-			case 6:
+			case TutorialStates.Tutorial6:
 				Actions.enabled = false;
 				BattleControls.OnAttack();
 				BattleControls.gameObject.SendMessage("EnemyAction", ActionTypes.Break, SendMessageOptions.DontRequireReceiver);
@@ -111,7 +111,7 @@ public class TutorialController : MonoBehaviour {
 				BtnDefend.enabled = false;
 				BtnThrow.enabled = false;
 				break;
-			case 7:
+			case TutorialStates.Tutorial7:
 				BattleControls.OnThrow();
 				BattleControls.gameObject.SendMessage("EnemyAction", ActionTypes.Defend, SendMessageOptions.DontRequireReceiver);
 				ScreenTap.enabled = false;
@@ -126,7 +126,7 @@ public class TutorialController : MonoBehaviour {
 				BtnDefend.enabled = false;
 				
 				break;
-			case 8:
+			case TutorialStates.Tutorial8:
 				BattleControls.OnDefend();
 				BattleControls.gameObject.SendMessage("EnemyAction", ActionTypes.Attack, SendMessageOptions.DontRequireReceiver);
 				ScreenTap.enabled = false;
@@ -141,21 +141,21 @@ public class TutorialController : MonoBehaviour {
 				actions[4].enabled = false;
 				actions[5].enabled = false;
 				break;
-			case 9:
+			case TutorialStates.Tutorial9:
 				actions[6].enabled = false;
 				break;
-			case 10:
-			case 11:
-			case 12:
-			case 13:
-			case 14:
-			case 15:
+			case TutorialStates.Tutorial10:
+			case TutorialStates.Tutorial11:
+			case TutorialStates.Tutorial12:
+			case TutorialStates.Tutorial13:
+			case TutorialStates.Tutorial14:
+			case TutorialStates.Tutorial15:
 				ScreenTap.enabled = true;
 				for(int i=0; i<actions.Length; i++){
 					actions[i].enabled = false;
 				}
 				break;
-			case 16:
+			case TutorialStates.Tutorial16:
 				BattleControls.actionControl.OnActionCategory(0);
 				BattleControls.OnDefend();
 				BattleControls.gameObject.SendMessage("EnemyAction", ActionTypes.Attack, SendMessageOptions.DontRequireReceiver);
@@ -172,7 +172,7 @@ public class TutorialController : MonoBehaviour {
 				BtnDefend.enabled = false;
 				BtnThrow.enabled = false;
 				break;
-			case 17:
+			case TutorialStates.Tutorial17:
 				BattleControls.OnDefend();
 				BattleControls.gameObject.SendMessage("EnemyAction", ActionTypes.Attack, SendMessageOptions.DontRequireReceiver);
 				
@@ -188,7 +188,7 @@ public class TutorialController : MonoBehaviour {
 				BtnDefend.enabled = false;
 				BtnThrow.enabled = false;
 				break;
-			case 18:
+			case TutorialStates.Tutorial18:
 				BattleControls.OnAttack();
 				BattleControls.gameObject.SendMessage("EnemyAction", ActionTypes.Defend, SendMessageOptions.DontRequireReceiver);
 				ScreenTap.enabled = false;
@@ -200,19 +200,19 @@ public class TutorialController : MonoBehaviour {
 				actions[1].enabled = true;
 				actions[2].enabled = true;
 				break;
-			case 19:
+			case TutorialStates.Tutorial19:
 				actions[0].enabled = false;
 				actions[1].enabled = false;
 				actions[2].enabled = false;
 				ScreenTap.enabled = false;
 				break;
-			case 20:
+			case TutorialStates.Tutorial20:
 				ScreenTap.enabled = false;
 				break;
-			case 21:
+			case TutorialStates.Tutorial21:
 				ScreenTap.enabled = false;
 				break;
-			case 22:
+			case TutorialStates.Tutorial22:
 				Game.DialogueState = DialogueStates.Mission1End;
 				ScreenTap.enabled = true;
 				break;
