@@ -36,7 +36,7 @@ public class CampaignTests
 	}
 
 	/// <summary>Level 8's map of a mission: its nodes.</summary>
-	static NodeController[] WorldMap(int mission)
+	static NodeController[] MissionMap(int mission)
 	{
 		SurvivalController map = Scenes.StoryMap(mission);
 		Host.Frame();
@@ -79,7 +79,7 @@ public class CampaignTests
 			Loaded(8);
 			Assert.Equal(DialogueStates.Mission1Start, Game.DialogueState);
 			Assert.Equal(MapStates.Mission1, Game.MapState);
-			Host.Tap(WorldMap(0)[0].gameObject);
+			Host.Tap(MissionMap(0)[0].gameObject);
 			Loaded(3);
 			Assert.True(Game.Manager.P1.Pregen);
 			Fight();
@@ -96,7 +96,7 @@ public class CampaignTests
 			Boot();
 			Host.Tap(Item(MissionGrid(), "00").gameObject);
 			Loaded(8);
-			NodeController[] nodes = WorldMap(0);
+			NodeController[] nodes = MissionMap(0);
 			Assert.True(nodes[0].Check.activeSelf);
 			Assert.False(nodes[1].Lock.activeSelf);
 			Assert.True(nodes[2].Lock.activeSelf);
