@@ -3260,8 +3260,6 @@ public class BattleController : MonoBehaviour
 
                     if(Manager.P1Damage != null)
                         Manager.P1Damage.text	= "[FFFFFF]";
-                    // The Bad-matchup, non-advantage case is the only one that gives a negative
-                    // bonus. For example, 20 incoming damage becomes 20 - 2 = 18 before rounding.
                     bonus = 0;
                 }
                 break;
@@ -3281,6 +3279,8 @@ public class BattleController : MonoBehaviour
 
                     if(Manager.P1Damage != null)
                         Manager.P1Damage.text	= "[FF0000]";
+                    // The Bad-matchup, non-advantage case is the only one that gives a negative
+                    // bonus. For example, 20 incoming damage becomes 20 - 2 = 18 before rounding.
                     bonus = -(Game.P1DamageTaken * 0.1f);
                 }
                 break;
